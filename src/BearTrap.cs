@@ -1,0 +1,16 @@
+public class BearTrap : ItemTrap
+{
+    public override void Initialize()
+    {
+        base.Initialize();
+
+        itemName = "BearTrap";
+        displayName = "Bear Trap";
+        animationName = string.Empty;
+        // One placement only, since ItemTrap.UseItem spends one durability per trap placed.
+        maxDurability = 1;
+        currentDurability = 1;
+        damage = 50;
+        knockBack = 0;
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// States an enemy can be in; None marks no active state.
+/// </summary>
+public enum EnemyStates
+{
+    Wander,
+    Search,
+    Chase,
+    Rest,
+    Avoid,
+    Stunned,
+    ExitArea,
+    Trapped,
+    None
+}

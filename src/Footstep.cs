@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Ground surface types used to choose footstep sounds.
+/// </summary>
+public enum Footstep
+{
+    Grass,
+    Wood
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class ItemTrap : Item
+{
+    public override void UseItem(Actor user)
+    {
+        base.UseItem(user);
+		// Places a pooled trap at the user's position and ends the use at once, spending one
+		// durability.
+		GameObject a = ObjectPooler.sharedInstance.GetPooledObject("Trap");
+		a.transform.position = user.transform.position;
+		a.SetActive(true);
+		a.GetComponent<TrapPlaced>().AddNewTrap();
+		user.isUsingItem = false;
+		user.chargeTimer = 1;
+		currentDurability--;
+    }
+
+	public override void UseItemCharge(Actor user)
+	{
+		base.UseItemCharge(user);
+
+	}
+
+	public override void ItemDone(Actor user)
+	{
+		// Don't call base method because if we want it to have durability it'll get the message
+		// "You broke your --------" but if it had no durability it would get the message
+		// "You used your ---------.
+
+		if (ObjectPooler.sharedInstance != null)
+		{
+			// Only the break effect plays, with no broken pieces and no message.
+			GameObject brokenWeapon = ObjectPooler.sharedInstance.GetPooledObject("Break");
+			brokenWeapon.transform.position = user.transform.position;
+			brokenWeapon.SetActive(true);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+public class ParkAdminKey : KeyItem
+{
+    public override void Initialize()
+    {
+        base.Initialize();
+        itemName = "ParkAdminKey";
+        displayName = "Park Admin. Key";
+        animationName = string.Empty;
+        maxDurability = 3;
+        currentDurability = maxDurability;
+        // With infinite durability, Item.ItemDone skips the broken-weapon message for it.
+        infiniteDurability = true;
+        damage = 0;
+        knockBack = 0;
+    }
+
+}

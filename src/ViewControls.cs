@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class ViewControls : MonoBehaviour {
+
+	public GameObject[] catergoryOn;
+
+	public GameObject[] controlDisplay;
+
+	void Start () {
+		// A missing key gives an empty string, which falls through to category 2.
+		string controlType = PlayerPrefs.GetString("ControlType").ToString();
+		
+		if (controlType.Contains("Keyboard"))
+		{
+			SetCategory(0);
+		}
+		else if (controlType.Contains("Xbox"))
+		{
+			SetCategory(1);
+		}
+		else
+			SetCategory(2);
+	}
+
+	/// <summary>
+	/// display indexes both arrays, so they must be the same length and in matching order.
+	/// </summary>
+	public void SetCategory (int display){
+		foreach (GameObject go in catergoryOn)
+		{
+			go.SetActive(false);
+		}
+		foreach (GameObject go in controlDisplay)
+		{
+			go.SetActive(false);
+		}
+		catergoryOn [display].SetActive (true);
+		controlDisplay [display].SetActive (true);
+	}
+}

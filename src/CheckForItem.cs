@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class CheckForItem : MonoBehaviour {
+public class CheckForItem : GameObjectTrigger {
     public GameObject[] objectAppear;
     public GameObject[] objectDisappear;
 
@@ -68,7 +68,7 @@ public class CheckForItem : MonoBehaviour {
         }
     }
 
-    public void Activate()
+    public override void Activate()
     {
         // Without an eventKey, objects are toggled but nothing is saved.
         if (!string.IsNullOrEmpty(eventKey))

@@ -34,7 +34,7 @@ public class HidingSpot : InteractiveObject
         {
             // A detected enemy blocks hiding. While hiding, the player is pinned to the spot on
             // every stay frame.
-            if (PlayerMother.instance.state == PlayerStates.Normal && detectEnemy == false)
+            if (PlayerMother.instance.state == PlayerStates.Active && detectEnemy == false)
             {
                 GetComponent<SpriteRenderer>().sprite = open;
                 UIManager.instance.UpdateInteractUI(uiSpot, "Hide");
@@ -46,7 +46,7 @@ public class HidingSpot : InteractiveObject
 
                 PlayerMother.instance.transform.position = this.transform.position;
             }
-            else if (detectEnemy == true && PlayerMother.instance.state == PlayerStates.Normal)
+            else if (detectEnemy == true && PlayerMother.instance.state == PlayerStates.Active)
             {
                 GetComponent<SpriteRenderer>().sprite = closed;
                 UIManager.instance.UpdateInteractUI(uiSpot, "CAN'T HIDE");
@@ -54,7 +54,7 @@ public class HidingSpot : InteractiveObject
         }
         // Entering needs more than 1 s in the trigger. Leaving needs more than 2 s after the reset
         // on entry, so a held Interact can't pop the player straight back out.
-        if (checkPlayer(collision) && hitInput() && timer > 1.0f && PlayerMother.instance.state == PlayerStates.Normal)
+        if (checkPlayer(collision) && hitInput() && timer > 1.0f && PlayerMother.instance.state == PlayerStates.Active)
         {
             // Sets EnterHiding, not Hiding, so the exit check below can't fire in the same call.
             PlayerMother.instance.state = PlayerStates.EnterHiding;

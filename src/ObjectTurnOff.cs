@@ -1,4 +1,3 @@
-using MBB;
 using UnityEngine;
 
 /// <summary>

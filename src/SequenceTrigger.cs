@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-public class SequenceTrigger : MonoBehaviour
+public class SequenceTrigger : GameObjectTrigger
 {
     public string EventToLookFor;
 
@@ -19,7 +19,7 @@ public class SequenceTrigger : MonoBehaviour
         appear.gameObject.SetActive(false);
     }
 
-    public void Activate()
+    public override void Activate()
     {
         if (appear)
             appear.gameObject.SetActive(true);

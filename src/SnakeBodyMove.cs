@@ -116,7 +116,7 @@ public class SnakeBodyMove : ChaseEnemyBehaviour
 		// Within 5 units of a player in the default state the snake switches to attack speed;
 		// further away it runs.
 		if (Mathf.Abs(Vector3.Distance(parts[0].position, PlayerMother.instance.transform.position)) <= 5f &&
-			PlayerMother.instance.state == PlayerStates.Default)
+			PlayerMother.instance.state == PlayerStates.Active)
 		{
 			speed = attackSpeed;
 		}
@@ -221,7 +221,7 @@ public class SnakeBodyMove : ChaseEnemyBehaviour
 		// Player in the default state within 3.5 units triggers a chase regardless of the current
 		// state.
 		if (Mathf.Abs(Vector3.Distance(parts[0].position, PlayerMother.instance.transform.position)) <= 3.5f &&
-			PlayerMother.instance.state == PlayerStates.Default)
+			PlayerMother.instance.state == PlayerStates.Active)
 		{
 			ChangeState(EnemyStates.Chase);
 		}

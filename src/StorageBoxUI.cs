@@ -143,7 +143,7 @@ public class StorageBoxUI : MonoBehaviour
 		for (int i = 0; i < storageInventory.Count; i++)
 		{
 			GameController.instance.StorageBox[i] = storageInventory[i].thisItem;
-			SaveManager.instance.SetString("StorageBox" + i, JsonUtility.ToJson(storageInventory[i]));
+			SaveManager.instance.SetString("StorageBox" + i, JsonUtility.ToJson(storageInventory[i].thisItem));
 			SaveManager.instance.SetInt("StorageBox" + i + "Durability", storageInventory[i].thisItem.currentDurability);
 		}
 

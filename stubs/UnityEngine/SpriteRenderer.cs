@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine's Renderer and SpriteRenderer (Unity engine): drawing state only, nothing is drawn.
+namespace UnityEngine
+{
+    public enum SpriteMaskInteraction
+    {
+        None,
+        VisibleInsideMask,
+        VisibleOutsideMask
+    }
+
+    public class Renderer : Component
+    {
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public SpriteMaskInteraction maskInteraction;
+    }
+}

@@ -53,7 +53,7 @@ public class LineOfSight : MonoBehaviour
             {
                 float dstToTarget = Vector3.Distance(transform.position, target.position);
 
-                if (!Physics2D.Raycast(transform.position, dirToTarget, dstToTarget, obstacleLayer))
+                if (!Physics2D.Raycast(transform.position, -dirToTarget, dstToTarget, obstacleLayer))
                 {
                     visibleTargets.Add(target);
 

@@ -36,7 +36,7 @@ public class ObjectHitBehaviour : HitBehaviour
             }
             // Damaged sprite shows once health is at or below half, e.g. 50 or less when maxHealth
             // is 100.
-            if(health <= (maxHealth * .5f))
+            else if(health <= (maxHealth * .5f))
             {
                 sr.sprite = damagedSprite;
             }

@@ -238,6 +238,7 @@ public class StorageBoxUI : MonoBehaviour
 		{
 			tapTimer = 0f;
 			Time.timeScale = 1;
+			PlayerMother.instance.paused = false;
 			SFXManager.instance.PlaySFX(selectsfx, PlayerMother.instance.transform, false);
 			PlayerMother.instance.userItemTimer = -1f;
 			UIManager.instance.screenSpaceCanvas.gameObject.SetActive(true);

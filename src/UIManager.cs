@@ -752,6 +752,7 @@ public class UIManager : MonoBehaviour
     {
         StorageBoxUIHolder.SetActive(true);
         Time.timeScale = 0;
+        PlayerMother.instance.paused = true;
         screenSpaceCanvas.gameObject.SetActive(false);
     }
 

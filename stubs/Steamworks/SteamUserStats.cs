@@ -6,6 +6,8 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static HashSet<string> unlocked = new HashSet<string>();
+        // Host side: how many times the stats were stored
+        public static int HostStores;
 
         public static bool GetAchievement(string name, out bool achieved)
         {
@@ -21,6 +23,7 @@ namespace Steamworks
 
         public static bool StoreStats()
         {
+            HostStores++;
             return true;
         }
 
@@ -28,6 +31,7 @@ namespace Steamworks
         public static void HostReset()
         {
             unlocked.Clear();
+            HostStores = 0;
             Callback.all.Clear();
         }
     }

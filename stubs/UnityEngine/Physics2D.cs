@@ -43,6 +43,13 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
+        // Turned off since the last step: its contacts are left, and entered anew once it is back.
+        internal bool wasOff;
+
+        void OnDisable()
+        {
+            wasOff = true;
+        }
 
         // The Rigidbody2D on this object or a parent.
         internal Rigidbody2D attachedRigidbody
@@ -212,9 +219,22 @@ namespace UnityEngine
             }
             List<Collider2D[]> before = contacts;
             contacts = now;
-            foreach (Collider2D[] pair in now)
+            bool[] stay = new bool[now.Count];
+            for (int k = 0; k < now.Count; k++)
             {
-                Send(pair, Find(before, pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+                stay[k] = Find(before, now[k]) && !now[k][0].wasOff && !now[k][1].wasOff;
+            }
+            foreach (Collider2D c in all)
+            {
+                c.wasOff = false;
+            }
+            for (int k = 0; k < now.Count; k++)
+            {
+                if (!stay[k] && Find(before, now[k]))
+                {
+                    Send(now[k], "OnTriggerExit2D");
+                }
+                Send(now[k], stay[k] ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             }
             foreach (Collider2D[] pair in before)
             {

@@ -32,13 +32,13 @@ namespace UnityEngine.Tilemaps
 				totalWeight += weiSprite.Weight;
 			}
 			
-			// The draw lies from 0 to totalWeight minus 1. If every weight is zero it is 0 and the
-			// first entry wins.
+			// The draw lies from 0 to totalWeight minus 1, so each entry takes as many draws as its
+			// weight. If every weight is zero none is picked and the tile's own sprite stays.
 			var random = Random.Range(0, totalWeight);
 			foreach (var weiSprite in Sprites)
 			{
 				random -= weiSprite.Weight;
-				if (random <= 0)
+				if (random < 0)
 				{
 					tileData.sprite = weiSprite.Sprite;
 					break;

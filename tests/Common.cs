@@ -13,12 +13,14 @@ using Xunit;
 public static class Common
 {
     /// <summary>
-    /// A fresh world with empty PlayerPrefs.
+    /// A fresh world with empty PlayerPrefs and Random seeded.
     /// </summary>
     public static void Boot()
     {
         string prefs = Path.Combine(Path.GetTempPath(), "tests-prefs-" + System.Guid.NewGuid() + ".txt");
         World.Boot(prefs);
+        // Each test draws the same numbers, whatever ran before it.
+        Random.InitState(0);
     }
 
     /// <summary>

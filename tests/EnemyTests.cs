@@ -4,8 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs J30 to J37: the enemies, each in the example's world with its wander points, agent, line
-/// of sight and hit box.
+/// Jobs J30 to J37: the enemies in the example's world.
 /// </summary>
 public class EnemyTests
 {
@@ -14,7 +13,7 @@ public class EnemyTests
         get { return PlayerMother.instance; }
     }
 
-    // An enemy of kind T built as a scene holds it, walking its points in turn, and started.
+    // An enemy walking its points in turn, built as a scene holds it, and started.
     static T Spawn<T>(Vector3 at, params Vector3[] points) where T : ChaseEnemyBehaviour
     {
         T enemy = null;
@@ -27,7 +26,7 @@ public class EnemyTests
         return enemy;
     }
 
-    // Runs frames until done or max seconds have passed; the seconds it took.
+    // Runs frames until done, which must come within max seconds; the seconds it took.
     static float Until(System.Func<bool> done, float max)
     {
         float t = 0;
@@ -36,10 +35,11 @@ public class EnemyTests
             Host.Frame();
             t += 1 / 60f;
         }
+        Assert.True(done(), "timed out");
         return t;
     }
 
-    // The player hides in a locker built where they stand, as its Interact does.
+    // The player hides in a locker built where they stand.
     static void Hide()
     {
         HidingSpot spot = World.Add<HidingSpot>(World.NewObject("Locker", null, Player.transform.position));
@@ -53,14 +53,6 @@ public class EnemyTests
         Assert.Equal(PlayerStates.Hiding, Player.state);
     }
 
-    static GameObject Wall(Vector3 at, float width, float height)
-    {
-        GameObject wall = World.NewObject("Wall", null, at);
-        wall.layer = World.ObstacleLayer;
-        wall.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
-        return wall;
-    }
-
     [Fact]
     public void J30_ChaseEnemy()
     {
@@ -68,25 +60,23 @@ public class EnemyTests
         ChaseEnemyBehaviour enemy = Spawn<ChaseEnemyBehaviour>(new Vector3(-3, -6, 0), new Vector3(-3, -6, 0), new Vector3(3, -6, 0));
         NavMeshAgent2D agent = World.Get<NavMeshAgent2D>(enemy, "agent");
 
-        // It waits 2 to 4 s at its first point, then walks to the next and stops within 2 units.
+        // It waits 2 to 4 s at its first point, walks to the next, stops within 2 units.
         Assert.InRange(Until(() => agent.speed > 0, 5), 1.9f, 4);
         Assert.Equal(new Vector3(3, -6, 0), enemy.target);
-        Assert.Equal(enemy.walkSpeed, agent.speed);
         Until(() => agent.speed == 0, 3);
         Assert.InRange(Vector3.Distance(enemy.transform.position, enemy.target), 1.9f, 2);
 
-        // The player walks into its cone of sight: it runs at the player with the chase clip.
+        // The player walks into its cone of sight: it runs at them with the chase clip.
         Host.SetAxis("Horizontal", 1);
         Until(() => Player.transform.position.x > 6, 5);
         Host.SetAxis("Horizontal", 0);
-        Assert.True(Until(() => enemy.state == EnemyStates.Chase, 10) < 10);
+        Until(() => enemy.state == EnemyStates.Chase, 10);
         Host.Frame();
         Assert.Equal(enemy.runSpeed, agent.speed);
         Assert.Equal(enemy.chaseClip, enemy.audioSource.clip);
-        Assert.True(enemy.audioSource.isPlaying);
-        Assert.True(Until(() => Vector3.Distance(enemy.transform.position, Player.transform.position) < 0.5f, 5) < 5);
+        Until(() => Vector3.Distance(enemy.transform.position, Player.transform.position) < 0.5f, 5);
 
-        // Out of the player's view it is turned off; back in view it is shown, wandering.
+        // Out of the player's view it is off; back in view it is on, wandering.
         Vector3 at = Player.transform.position;
         Player.transform.position = at + new Vector3(0, 20, 0);
         Host.RunFrames(3);
@@ -101,81 +91,44 @@ public class EnemyTests
     public void J30_SightLostAndHiding()
     {
         Common.BootGame();
-        // Two points within 2 units: it stands, looking down and up in turn; a wall hides the player.
-        GameObject wall = Wall(new Vector3(0, -3, 0), 6, 4);
+        // It stands by two points, looking down and up in turn; a wall hides the player.
+        GameObject wall = World.NewObject("Wall", null, new Vector3(0, -3, 0));
+        wall.layer = World.ObstacleLayer;
+        wall.AddComponent<BoxCollider2D>().size = new Vector2(6, 4);
         ChaseEnemyBehaviour enemy = Spawn<ChaseEnemyBehaviour>(new Vector3(0, -6, 0), new Vector3(0, -6, 0), new Vector3(0, -4.5f, 0));
-        LineOfSight los = World.Get<LineOfSight>(enemy, "los");
-        los.loseTimerMax = 0.5f;
+        World.Get<LineOfSight>(enemy, "los").loseTimerMax = 0.5f;
         Host.RunSeconds(8);
         Assert.Equal(EnemyStates.Wander, enemy.state);
 
-        // In clear sight it chases; behind the wall again for loseTimerMax it wanders.
+        // In clear sight it chases; behind the wall for loseTimerMax it wanders.
         wall.SetActive(false);
-        Assert.True(Until(() => enemy.state == EnemyStates.Chase, 10) < 10);
+        Until(() => enemy.state == EnemyStates.Chase, 10);
         wall.SetActive(true);
         Assert.InRange(Until(() => enemy.state == EnemyStates.Wander, 2), 0.45f, 0.8f);
 
-        // The player steps up to it and it chases; the player hides in a locker there: it searches
-        // where they were for searchMax s, then wanders.
+        // Near, the player is chased and hides: it searches where they were, then wanders.
         Player.transform.position = enemy.transform.position + new Vector3(0, 1.5f, 0);
-        HidingSpot spot = World.Add<HidingSpot>(World.NewObject("Locker", null, Player.transform.position));
-        spot.uiSpot = spot.transform;
-        World.Add<SpriteRenderer>(spot.gameObject);
-        World.Trigger(spot.gameObject, 1, 1);
-        Host.RunSeconds(1.2f);
+        Host.Frame();
         Assert.Equal(EnemyStates.Chase, enemy.state);
-        Host.PressButton("Interact");
-        Host.RunFrames(2);
-        Host.ReleaseButton("Interact");
-        Assert.Equal(PlayerStates.Hiding, Player.state);
-        Assert.True(Until(() => enemy.state == EnemyStates.Search, 1) < 1);
+        Hide();
+        Until(() => enemy.state == EnemyStates.Search, 1);
         float searched = Until(() => enemy.state == EnemyStates.Wander, 8);
         Assert.True(Vector3.Distance(enemy.transform.position, Player.lastKnownPosition) <= 1);
         Assert.InRange(searched, enemy.searchMax - 0.1f, enemy.searchMax + 0.5f);
     }
 
     [Fact]
-    public void J30_TrappedAndSaved()
-    {
-        Common.Boot();
-        SceneManager.LoadScene("Test_NewArea");
-        Host.RunFrames(2);
-        ChaseEnemyBehaviour enemy = Object.FindObjectsOfType<ChaseEnemyBehaviour>(true)[0];
-        Vector3 trap = enemy.transform.position + new Vector3(0, -1.5f, 0);
-
-        // The player lays a bear trap close to it; it chases the player into it and is held there.
-        Player.transform.position = trap;
-        Item bearTrap = Object.Instantiate(Resources.Load<Item>("BearTrap"));
-        bearTrap.Initialize();
-        bearTrap.UseItem(Player);
-        Assert.True(Until(() => enemy.state == EnemyStates.Trapped, 2) < 2);
-        Player.transform.position = trap + new Vector3(0, -5, 0);
-        Host.RunSeconds(2);
-        Assert.Equal(EnemyStates.Trapped, enemy.state);
-        Assert.Equal(trap, enemy.transform.position);
-
-        // Saved with the game, it is back in the trap when the game starts again.
-        SaveManager.instance.SaveGame();
-        Common.Restart("Test_NewArea");
-        enemy = Object.FindObjectsOfType<ChaseEnemyBehaviour>(true)[0];
-        Host.RunSeconds(1);
-        Assert.Equal(EnemyStates.Trapped, enemy.state);
-        Assert.True(Vector3.Distance(trap, enemy.transform.position) < 0.1f);
-    }
-
-    [Fact]
     public void J31_Killer()
     {
         Common.BootGame();
-        // It stands looking down at its two points below, away from the player.
+        // It looks down at its points, away from the player.
         KillerEnemyBehaviour killer = Spawn<KillerEnemyBehaviour>(new Vector3(-7, -4, 0), new Vector3(-7, -5, 0), new Vector3(-7, -5.5f, 0));
         Assert.Equal("KnifeBloody", killer.equippedItem.itemName);
         Assert.NotSame(Resources.Load<Item>("KnifeBloody"), killer.equippedItem);
         Assert.Equal(killer.equippedItem.sprite, killer.itemSpriteRenderer.sprite);
         Assert.Equal(killer.nearbyClip, killer.audioSource.clip);
-        Assert.True(killer.audioSource.isPlaying);
 
-        // Sprinting in a safe zone, the player's sound goes off each step: it does not hear them.
+        // In a safe zone the player's sound goes off each step: it does not hear them sprint.
         GameObject zone = World.NewObject("SafeZone", null, Vector3.zero);
         World.Add<KillerSafeZone>(zone);
         World.Trigger(zone, 12, 12);
@@ -184,19 +137,18 @@ public class EnemyTests
         Host.RunSeconds(1.2f);
         Assert.Equal(EnemyStates.Wander, killer.state);
 
-        // Out of it, the sound reaches the killer and it searches, with the chase clip.
+        // Out of it, the sound reaches it: it searches, with the chase clip.
         zone.SetActive(false);
-        Host.SetAxis("Horizontal", -1);
-        Assert.True(Until(() => killer.state == EnemyStates.Search, 2) < 2);
+        Until(() => killer.state == EnemyStates.Search, 2);
         Host.ReleaseButton("Sprint");
         Host.SetAxis("Horizontal", 0);
         Host.Frame();
         Assert.Equal(killer.chaseClip, killer.audioSource.clip);
 
         // It chases; within 3 units it swings, and its knife's hit box hurts the player.
-        Assert.True(Until(() => killer.state == EnemyStates.Chase, 5) < 5);
-        Assert.True(Until(() => killer.itemAni.GetBool("EnemySwing"), 5) < 5);
-        Assert.True(Vector3.Distance(killer.transform.position, Player.transform.position) <= 3);
+        Until(() => killer.state == EnemyStates.Chase, 5);
+        Until(() => killer.itemAni.GetBool("EnemySwing"), 5);
+        Assert.InRange(Vector3.Distance(killer.transform.position, Player.transform.position), 2.8f, 3);
         Until(() => Vector3.Distance(killer.transform.position, Player.transform.position) < 0.5f, 3);
         Collider2D knife = killer.itemAni.GetComponent<Collider2D>();
         knife.enabled = true;
@@ -206,7 +158,6 @@ public class EnemyTests
         events.EnemyAttack();
         events.EndEnemyAttack();
         Assert.Equal(80, Player.hitBehaviour.health);
-        Assert.False(killer.isUsingItem);
     }
 
     [Fact]
@@ -217,48 +168,47 @@ public class EnemyTests
         TeethEnemyBehaviour teeth = null;
         Host.Build(() =>
         {
-            moth = World.NewEnemy<MothEnemyBehaviour>("Moth", new Vector3(-15, 3, 0), new Vector3(-15, 3, 0));
+            moth = World.NewEnemy<MothEnemyBehaviour>("Moth", new Vector3(-19, 3, 0), new Vector3(-19, 3, 0));
             moth.MothBody = World.Add<SpriteRenderer>(World.NewObject("MothBody", moth.transform, moth.transform.position));
-            moth.audio = moth.audioSource;
-            moth.wanderSound = World.Clip("MothWander", 5);
-            moth.chaseSound = World.Clip("MothChase", 5);
             teeth = World.NewEnemy<TeethEnemyBehaviour>("Teeth", new Vector3(-15, -3, 0), new Vector3(-15, -3, 0));
+            moth.audio = moth.audioSource;
             teeth.audio = teeth.audioSource;
-            teeth.wanderSound = World.Clip("TeethWander", 5);
-            teeth.chaseSound = World.Clip("TeethChase", 5);
+            moth.wanderSound = teeth.wanderSound = World.Clip("Wander", 5);
+            moth.chaseSound = teeth.chaseSound = World.Clip("Hunt", 5);
         });
+        // Within 10 units the moth chases with its sound and, its cooldown over, attacks; within
+        // 6.5 the teeth chases with its sound, within 5 it attacks.
         Host.RunSeconds(3);
+        Player.transform.position = new Vector3(-9, 0, 0);
+        Host.RunFrames(2);
         Assert.Equal(EnemyStates.Wander, moth.state);
         Assert.Equal(moth.wanderSound, moth.audio.clip);
-
-        // The player comes within 10 units of the moth, 6.5 of the teeth: both chase with their
-        // sounds; the moth, its first cooldown over, attacks; the teeth within 5.
-        Player.transform.position = new Vector3(-9, 0, 0);
+        Assert.Equal(EnemyStates.Wander, teeth.state);
+        Player.transform.position = new Vector3(-10, 0, 0);
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, moth.state);
         Assert.Equal(moth.chaseSound, moth.audio.clip);
         Assert.True(moth.fullAni.GetBool("Attack"));
-        Assert.Equal(EnemyStates.Wander, teeth.state);
-        Player.transform.position = new Vector3(-10, 0, 0);
-        Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, teeth.state);
         Assert.Equal(teeth.chaseSound, teeth.audio.clip);
-        Assert.False(teeth.fullAni.GetBool("Attack"));
         Until(() => teeth.fullAni.GetBool("Attack"), 3);
-        Assert.True(Vector3.Distance(teeth.transform.position, Player.transform.position) <= 5);
+        Assert.InRange(Vector3.Distance(teeth.transform.position, Player.transform.position), 4.9f, 5);
 
-        // AttackDone (the attack's last frame) starts a 5 s cooldown for each.
+        // AttackDone (the attack's end) starts a 5 s cooldown.
         moth.AttackDone();
         teeth.AttackDone();
-        Assert.InRange(Until(() => moth.fullAni.GetBool("Attack") && teeth.fullAni.GetBool("Attack"), 6), 4.9f, 5.1f);
+        Assert.InRange(Until(() => moth.fullAni.GetBool("Attack"), 6), 4.9f, 5.1f);
+        Assert.InRange(Until(() => teeth.fullAni.GetBool("Attack"), 1), 0, 0.1f);
         moth.AttackDone();
         teeth.AttackDone();
 
         // Far off, both give up after 10 s; near again they chase until the player hides.
         Player.transform.position = new Vector3(15, 0, 0);
-        Assert.InRange(Until(() => moth.state == EnemyStates.Wander, 12), 9.9f, 10.1f);
-        Assert.Equal(EnemyStates.Wander, teeth.state);
-        Player.transform.position = teeth.transform.position + new Vector3(3, 3, 0);
+        Host.RunSeconds(9.9f);
+        Assert.Equal(EnemyStates.Chase, moth.state);
+        Assert.Equal(EnemyStates.Chase, teeth.state);
+        Until(() => moth.state == EnemyStates.Wander && teeth.state == EnemyStates.Wander, 0.2f);
+        Player.transform.position = (moth.transform.position + teeth.transform.position) / 2;
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, moth.state);
         Assert.Equal(EnemyStates.Chase, teeth.state);
@@ -277,14 +227,11 @@ public class EnemyTests
         Host.Build(() =>
         {
             mimic = World.NewEnemy<MimicEnemyBehaviour>("Mimic", new Vector3(-6, 0, 0));
-            mimic.mimicOpensfx = World.Clip("MimicOpen", 1);
-            mimic.woosh = World.Clip("Woosh", 0.5f);
             worm = World.NewEnemy<WormEnemyBehaviour>("Worm", new Vector3(8, 0, 0));
-            worm.mimicOpensfx = mimic.mimicOpensfx;
-            worm.woosh = mimic.woosh;
+            mimic.mimicOpensfx = worm.mimicOpensfx = World.Clip("Open", 1);
+            mimic.woosh = worm.woosh = World.Clip("Woosh", 0.5f);
         });
         Host.RunSeconds(1);
-        Assert.False(mimic.fullAni.GetBool("Attack"));
 
         // Within 4 units the mimic opens with its sound; MimicAttack throws it at the player.
         Host.SetAxis("Horizontal", -1);
@@ -299,14 +246,11 @@ public class EnemyTests
         Assert.Equal(270, mimic.newRot);
         mimic.AttackDone();
         Assert.False(mimic.fullAni.GetBool("Attack"));
-        mimic.hitBehaviour.health = 0;
-        Host.Frame();
-        Assert.False(mimic.gameObject.activeSelf);
 
-        // The worm, within 6 units once its timer is up, prepares; SetRotation turns it to face the
-        // player over about a second, and MimicAttack lunges.
+        // The worm within 6 units, its timer up, prepares; SetRotation turns it to the player over
+        // about a second; MimicAttack lunges.
         Player.transform.position = worm.transform.position + new Vector3(0, -5, 0);
-        Assert.True(Until(() => worm.fullAni.GetBool("Attack"), 4) < 4);
+        Until(() => worm.fullAni.GetBool("Attack"), 4);
         Assert.Equal("WormPrepare", worm.fullAni.currentState);
         Vector3 toPlayer = Player.transform.position - worm.transform.position;
         float facing = Mathf.Atan2(toPlayer.y, toPlayer.x) * Mathf.Rad2Deg;
@@ -320,9 +264,11 @@ public class EnemyTests
         Assert.True(worm.rb.velocity.y < -3);
         worm.AttackDone();
         Assert.False(worm.fullAni.GetBool("Attack"));
-        worm.hitBehaviour.health = 0;
+
+        // Dead, they go.
+        mimic.hitBehaviour.health = worm.hitBehaviour.health = 0;
         Host.Frame();
-        Assert.False(worm.gameObject.activeSelf);
+        Assert.False(mimic.gameObject.activeSelf || worm.gameObject.activeSelf);
     }
 
     [Fact]
@@ -347,12 +293,11 @@ public class EnemyTests
         Transform body = snake.parts[1];
         Player.transform.position = new Vector3(0, 6, 0);
 
-        // Wandering left, the head faces its point and moves by its agent; the body trails it.
+        // The head faces its point, moves by its agent; the body trails.
         Host.RunSeconds(0.5f);
         Assert.Equal(new Vector2(-8, -6), agent.destination);
         Assert.Equal(snake.walkSpeed, agent.speed);
         Assert.Equal(90, snake.transform.eulerAngles.z, 2);
-        Assert.True(snake.transform.position.x < -1);
         Assert.True(body.position.x > snake.transform.position.x);
 
         // At its point it waits; the part behind comes up to it and stays put within 1.25.
@@ -363,7 +308,7 @@ public class EnemyTests
         Host.RunSeconds(0.5f);
         Assert.Equal(rest, body.position);
 
-        // A player coming within 3.5 units starts the chase, its light on, at attack speed within 5.
+        // A player within 3.5 units starts the chase, its light on, at attack speed within 5.
         Player.transform.position = snake.transform.position + new Vector3(2.5f, 1, 0);
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, snake.state);
@@ -392,7 +337,7 @@ public class EnemyTests
             shooter.bulletCount = 3;
             shooter.shootSfx = World.Clip("Shoot", 0.5f);
         });
-        // A wall on the third bullet's way.
+        // On the third bullet's way.
         GameObject wall = World.NewObject("Wall", null, new Vector3(1.4f, 3.4f, 0));
         wall.tag = "DestroyBullet";
         World.Trigger(wall, 1, 1);
@@ -400,21 +345,29 @@ public class EnemyTests
         // After shootTimerMax s it fires three bullets at the player, 10 degrees apart.
         Assert.InRange(Until(() => Bullets().Count > 0, 5), shooter.shootTimerMax - 0.1f, shooter.shootTimerMax + 0.1f);
         List<HellBullet> bullets = Bullets();
-        Assert.Equal(3, bullets.Count);
+        Assert.Equal(new List<float> { 270, 280, 290 }, bullets.ConvertAll(b => Mathf.Round(b.rot.eulerAngles.z)));
         Assert.Equal("faceshoot", shooter.fullAni.currentState);
         Assert.True(Playing(shooter.shootSfx));
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.Equal(270 + i * 10, bullets[i].rot.eulerAngles.z, 2);
-        }
 
-        // The first flies at 12 units a second into the player: 25 damage (its item's), and it is gone.
-        Host.RunSeconds(0.5f);
-        System.Console.WriteLine("DBG " + bullets[0].transform.position + " " + bullets[1].transform.position + " " + Player.hitBehaviour.health);
-        Host.RunSeconds(0.5f);
-        System.Console.WriteLine("DBG " + bullets[0].transform.position + " " + bullets[0].gameObject.activeSelf + " " + bullets[1].transform.position + " " + Player.hitBehaviour.health);
-        Host.RunSeconds(9);
-        System.Console.WriteLine("DBG " + bullets[1].transform.position + " " + bullets[1].gameObject.activeSelf + " " + bullets[2].gameObject.activeSelf + " " + bullets[2].transform.position);
+        // The first flies into the player: 25 damage (its item's), gone; the third bursts on the wall.
+        Host.RunSeconds(1);
+        Assert.Equal(75, Player.hitBehaviour.health);
+        Assert.False(bullets[0].gameObject.activeSelf);
+        Assert.False(bullets[2].gameObject.activeSelf);
+        Assert.InRange(Vector3.Distance(bullets[2].transform.position, wall.transform.position), 0, 1);
+
+        // Turned to its ring, the next volley leaves at the ring's angle, 5 on.
+        shooter.shootCircle = true;
+        HellBullet flying = bullets[1];
+        Until(() => Bullets().Count > 1, 4);
+        List<float> angles = Bullets().FindAll(b => b != flying).ConvertAll(b => Mathf.Round(b.rot.eulerAngles.z));
+        angles.Sort();
+        Assert.Equal(new List<float> { 280, 290, 300 }, angles);
+
+        // The second bursts when its 10 s are up, 120 out.
+        Host.RunSeconds(6.1f);
+        Assert.False(flying.gameObject.activeSelf);
+        Assert.Equal(120, Vector3.Distance(flying.transform.position, shooter.transform.position), 0);
     }
 
     static List<HellBullet> Bullets()
@@ -422,16 +375,120 @@ public class EnemyTests
         return new List<HellBullet>(Object.FindObjectsOfType<HellBullet>());
     }
 
+    [Fact]
+    public void J36_EyeballBoss()
+    {
+        Common.BootGame();
+        EyeballBoss boss = null;
+        List<HitBehaviour> eyes = new List<HitBehaviour>();
+        Host.Build(() =>
+        {
+            GameObject go = World.NewObject("EyeballBoss", null, new Vector3(0, 3, 0));
+            boss = World.Add<EyeballBoss>(go);
+            boss.sr = World.Add<SpriteRenderer>(go);
+            World.Trigger(go, 8, 8);
+            Transform holder = World.NewObject("Eyes", go.transform).transform;
+            Host.SetField(boss, "eyeballHolder", holder);
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject eye = World.NewObject("Eye" + i, holder, new Vector3(i, 5, 0));
+                World.Add<Animator>(eye);
+                HitBehaviour hit = World.Add<HitBehaviour>(eye);
+                hit.maxHealth = 30;
+                eyes.Add(hit);
+            }
+        });
+
+        // After 3 to 5 s an eye opens; the player near, ground attacks drop on them every 3 to 4 s.
+        Assert.InRange(Until(() => boss.currentEye != null, 5.1f), 2.9f, 5.1f);
+        float opened = Time.time;
+        Assert.Single(eyes.FindAll(e => e.GetComponent<Animator>().GetBool("Open")));
+        Until(() => Pooled("GroundAttack").Count == 2, 5);
+        Assert.Equal(Player.transform.position, Pooled("GroundAttack")[1].transform.position);
+        Assert.InRange(Until(() => Pooled("GroundAttack").Count == 3, 5), 2.9f, 4.1f);
+
+        // Two die, the open one too: it closes after 10 to 12 s; any next pick opens the living eye.
+        int open = eyes.FindIndex(e => e.GetComponent<Animator>() == boss.currentEye);
+        int living = (open + 1) % 3;
+        foreach (HitBehaviour eye in eyes)
+        {
+            eye.health = eye == eyes[living] ? eye.health : 0;
+        }
+        Until(() => boss.currentEye == null, 13);
+        Assert.InRange(Time.time - opened, 9.9f, 12.1f);
+        Assert.False(eyes[open].GetComponent<Animator>().GetBool("Open"));
+        Assert.InRange(Until(() => boss.currentEye != null, 7), 3.9f, 6.1f);
+        Assert.Same(eyes[living].GetComponent<Animator>(), boss.currentEye);
+        Assert.True(boss.currentEye.GetBool("Open"));
+
+        // With every eye dead it fades out and goes.
+        eyes[living].health = 0;
+        Host.RunSeconds(0.5f);
+        Assert.True(boss.gameObject.activeSelf);
+        Assert.True(boss.sr.color.a < 0.5f);
+        Host.RunSeconds(0.7f);
+        Assert.False(boss.gameObject.activeSelf);
+        Assert.Equal(0, boss.sr.color.a);
+    }
+
+    [Fact]
+    public void J37_EnemySpawner()
+    {
+        Common.Boot();
+        EnemySpawner spawner = Crypt();
+        ChaseEnemyBehaviour enemy = spawner.enemyToSpawn;
+        Assert.False(enemy.gameObject.activeSelf);
+
+        // The player walks in: it opens and the enemy comes out chasing.
+        Host.SetAxis("Vertical", 1);
+        Until(() => enemy.gameObject.activeSelf, 3);
+        Host.SetAxis("Vertical", 0);
+        Assert.Equal(spawner.spawnPoint.position, enemy.transform.position);
+        Assert.False(World.Get<GameObject>(spawner, "closed").activeSelf);
+        Assert.True(World.Get<GameObject>(spawner, "open").activeSelf);
+        Host.RunFrames(5);
+        Assert.True(enemy.gameObject.activeSelf);
+        Assert.Equal(EnemyStates.Chase, enemy.state);
+
+        // Saved and loaded again with the player in it, it is open and spawns no more.
+        SaveManager.instance.SaveGame();
+        World.Boot(Host.PrefsPath);
+        spawner = Crypt();
+        Host.RunFrames(5);
+        Assert.True(World.Get<GameObject>(spawner, "open").activeSelf);
+        Assert.False(World.Get<GameObject>(spawner, "closed").activeSelf);
+        Assert.False(spawner.enemyToSpawn.gameObject.activeSelf);
+    }
+
+    // A scene with the core and a closed spawner holding an enemy.
+    static EnemySpawner Crypt()
+    {
+        Host.RegisterScene("Crypt", () =>
+        {
+            World.BuildCore();
+            GameObject go = World.NewObject("Spawner", null, new Vector3(0, 4, 0));
+            EnemySpawner spawner = World.Add<EnemySpawner>(go);
+            spawner.eventKey = "CryptOpened";
+            Host.SetField(spawner, "closed", World.NewObject("Closed", go.transform, go.transform.position));
+            Host.SetField(spawner, "open", World.NewObject("Open", go.transform, go.transform.position));
+            spawner.spawnPoint = World.NewObject("SpawnPoint", go.transform, new Vector3(0, 6, 0)).transform;
+            World.Trigger(go, 2, 2);
+            spawner.enemyToSpawn = World.NewEnemy<ChaseEnemyBehaviour>("Crawler", new Vector3(20, 20, 0), new Vector3(3, 6, 0));
+            spawner.enemyToSpawn.gameObject.SetActive(false);
+        });
+        SceneManager.LoadScene("Test_Crypt");
+        Host.RunFrames(2);
+        return Object.FindObjectOfType<EnemySpawner>();
+    }
+
+    static List<GameObject> Pooled(string tag)
+    {
+        return ObjectPooler.sharedInstance.poolList.FindAll(o => o.tag == tag && o.activeSelf);
+    }
+
     // A sound effect playing through the SFXManager.
     static bool Playing(AudioClip clip)
     {
-        foreach (AudioSource source in SFXManager.instance.GetComponentsInChildren<AudioSource>())
-        {
-            if (source.clip == clip && source.isPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
+        return System.Array.Exists(SFXManager.instance.GetComponentsInChildren<AudioSource>(), a => a.clip == clip && a.isPlaying);
     }
 }

@@ -16,14 +16,19 @@ public class PlayerTests
 
     static int gifts;
 
-    // Puts the item in the inventory as the game does: a pick-up at the player, Interact held.
-    static void Give(string itemName)
+    static void Interact()
     {
-        Host.Build(() => World.NewPickUp(itemName, Player.transform.position).name = "Gift" + gifts++);
         Host.PressButton("Interact");
         Host.RunSeconds(0.4f);
         Host.ReleaseButton("Interact");
         Host.RunFrames(1);
+    }
+
+    // Puts the item in the inventory as the game does: a pick-up at the player, Interact held.
+    static void Give(string itemName)
+    {
+        Host.Build(() => World.NewPickUp(itemName, Player.transform.position).name = "Gift" + gifts++);
+        Interact();
     }
 
     static List<Item> Inventory
@@ -61,17 +66,13 @@ public class PlayerTests
         return shown;
     }
 
-    // A stab as the knife's animation runs it: the charge events given, the build-up done, the
-    // button released, then the hit box on for a few steps.
-    static void Stab(params string[] charge)
+    // An uncharged stab as the knife's animation runs it: the build-up done, the button released,
+    // then the hit box on for a few steps.
+    static void Stab()
     {
         ItemEvents events = Player.itemAni.GetComponent<ItemEvents>();
         Host.PressButton("UseItem");
         Host.RunFrames(2);
-        foreach (string e in charge)
-        {
-            typeof(ItemEvents).GetMethod(e).Invoke(events, null);
-        }
         events.DoneBuildUp();
         Host.ReleaseButton("UseItem");
         Host.RunFrames(1);
@@ -326,7 +327,7 @@ public class PlayerTests
         ChaseEnemyBehaviour enemy = null;
         Vector3 far = Player.transform.position + new Vector3(6, 0, 0);
         Host.Build(() => enemy = World.NewEnemy<ChaseEnemyBehaviour>("Enemy", far, far));
-        Host.RunFrames(5);
+        Host.RunSeconds(2);
         HitBehaviour health = Player.hitBehaviour;
         Collider2D knife = enemy.itemAni.GetComponent<Collider2D>();
         // The enemy's stab animation turns its knife's hit box on; out of reach it misses.
@@ -390,13 +391,18 @@ public class PlayerTests
         Assert.Equal("", World.Get<Text>(UIManager.instance, "weaponDurabilityText").text);
     }
 
-    // A scene with the core and an enemy that walks south through the player's place.
+    static readonly Vector3 TrapSpot = new Vector3(3, 2, 0);
+
+    // A scene with the core, the player (as saved) at TrapSpot and an enemy that walks south
+    // through it.
     static void TrapScene()
     {
+        PlayerPrefs.SetFloat("PlayerPositionX", TrapSpot.x);
+        PlayerPrefs.SetFloat("PlayerPositionY", TrapSpot.y);
         Host.RegisterScene("TrapTest", () =>
         {
             World.BuildCore();
-            World.NewEnemy<ChaseEnemyBehaviour>("Enemy", new Vector3(0, 6, 0), new Vector3(0, -6, 0));
+            World.NewEnemy<ChaseEnemyBehaviour>("Enemy", TrapSpot + new Vector3(0, 6, 0), TrapSpot + new Vector3(0, -6, 0));
         });
         SceneManager.LoadScene("Test_TrapTest");
         Host.RunFrames(2);
@@ -408,7 +414,7 @@ public class PlayerTests
         Common.Boot();
         TrapScene();
         Give("BearTrap");
-        Vector3 at = Player.transform.position;
+        Vector3 at = TrapSpot;
         Common.Tap("UseItem", 2);
         TrapPlaced trap = Object.FindObjectOfType<TrapPlaced>();
         Assert.Equal(at, trap.transform.position);
@@ -461,9 +467,7 @@ public class PlayerTests
         Assert.Contains("\"currentDurability\":15", SaveManager.instance.GetString("ItemInfo", pickUp.gameObject));
         Assert.Equal("Knife", Prompt());
 
-        Host.PressButton("Interact");
-        Host.RunSeconds(0.4f);
-        Host.ReleaseButton("Interact");
+        Interact();
         Assert.False(pickUp.gameObject.activeSelf);
         Assert.Equal("Knife", Inventory[0].itemName);
         Assert.Contains("empty", SaveManager.instance.GetString("ItemInfo", pickUp.gameObject));
@@ -485,9 +489,7 @@ public class PlayerTests
             PickUp saved = World.NewPickUp("Knife", Player.transform.position);
             SaveManager.instance.SetString("ItemInfo", saved.gameObject, JsonUtility.ToJson(saved.item).Replace("\"currentDurability\":15", "\"currentDurability\":5"));
         });
-        Host.PressButton("Interact");
-        Host.RunSeconds(0.4f);
-        Host.ReleaseButton("Interact");
+        Interact();
         Assert.Equal(5, Inventory[0].currentDurability);
         Assert.Equal("5/15", World.Get<Text>(UIManager.instance.inventoryUI[0], "itemInfo").text);
 
@@ -519,9 +521,7 @@ public class PlayerTests
         });
         Host.RunFrames(2);
         Assert.Equal("PICK UP:\nAtticKey", Prompt());
-        Host.PressButton("Interact");
-        Host.RunSeconds(0.4f);
-        Host.ReleaseButton("Interact");
+        Interact();
         Assert.False(key.gameObject.activeSelf);
         Assert.Equal("Attic Key", Inventory[0].displayName);
         Assert.NotSame(key.item, Inventory[0]);

@@ -277,6 +277,7 @@ public class WorldTests
         HeadlessStatue statue = null;
         CheckForItem carried = null, stored = null;
         CheckIfHaveBlueKey blue = null;
+        CheckHealth barrel = null;
         Sprite unlocked = World.NewSprite("Unlocked");
         Room(() =>
         {
@@ -291,10 +292,20 @@ public class WorldTests
             blue = Thing<CheckIfHaveBlueKey>("Credits", At(0));
             blue.blueDoor = Hidden("BlueDoor");
             blue.creditsAni = World.Add<Animator>(blue.gameObject);
+            barrel = World.Add<CheckHealth>(World.NewObject("Barrel"));
+            barrel.Activate = Hidden("Prayer");
+            barrel.DeActivate = World.NewObject("Whole");
         });
         Shown(true, carried.gameObject, stored.gameObject);
         Shown(false, carried.objectAppear[0], blue.blueDoor);
         Assert.True(blue.creditsAni.enabled);
+        GameController.instance.maxHealth = 174;
+        Host.RunFrames(1);
+        Shown(false, barrel.Activate);
+        GameController.instance.maxHealth = 175;
+        Host.RunFrames(1);
+        Shown(true, barrel.Activate);
+        Shown(false, barrel.DeActivate);
 
         Assert.Equal("LOCKED: Cocoon Key", Stand(5));
         Give("CocoonKey", 2);
@@ -418,7 +429,9 @@ public class WorldTests
         Assert.False(hard);
         Assert.True(normal);
 
-        // Interact counts when held while stepping in.
+        // Interact counts only when held while stepping in.
+        Stand(5);
+        Assert.Equal("", Saved("Pressed"));
         Stand(2);
         Host.PressButton("Interact");
         Stand(5);

@@ -13,7 +13,7 @@ public class EnemyTests
         get { return PlayerMother.instance; }
     }
 
-    // An enemy walking its points in turn, built as a scene holds it, and started.
+    // An enemy walking its points in turn, built and started.
     static T Spawn<T>(Vector3 at, params Vector3[] points) where T : ChaseEnemyBehaviour
     {
         T enemy = null;
@@ -26,7 +26,7 @@ public class EnemyTests
         return enemy;
     }
 
-    // Runs frames until done, which must come within max seconds; the seconds it took.
+    // Runs frames until done (within max s); the seconds it took.
     static float Until(System.Func<bool> done, float max)
     {
         float t = 0;
@@ -39,7 +39,7 @@ public class EnemyTests
         return t;
     }
 
-    // The player hides in a locker built where they stand.
+    // The player hides in a locker where they stand.
     static void Hide()
     {
         HidingSpot spot = World.Add<HidingSpot>(World.NewObject("Locker", null, Player.transform.position));
@@ -400,6 +400,7 @@ public class EnemyTests
         });
 
         // After 3 to 5 s an eye opens; the player near, ground attacks drop on them every 3 to 4 s.
+        Player.transform.position = new Vector3(2, 1, 0);
         Assert.InRange(Until(() => boss.currentEye != null, 5.1f), 2.9f, 5.1f);
         float opened = Time.time;
         Assert.Single(eyes.FindAll(e => e.GetComponent<Animator>().GetBool("Open")));
@@ -409,7 +410,7 @@ public class EnemyTests
 
         // Two die, the open one too: it closes after 10 to 12 s; any next pick opens the living eye.
         int open = eyes.FindIndex(e => e.GetComponent<Animator>() == boss.currentEye);
-        int living = (open + 1) % 3;
+        int living = (open + 2) % 3;
         foreach (HitBehaviour eye in eyes)
         {
             eye.health = eye == eyes[living] ? eye.health : 0;
@@ -486,7 +487,7 @@ public class EnemyTests
         return ObjectPooler.sharedInstance.poolList.FindAll(o => o.tag == tag && o.activeSelf);
     }
 
-    // A sound effect playing through the SFXManager.
+    // A sound effect playing.
     static bool Playing(AudioClip clip)
     {
         return System.Array.Exists(SFXManager.instance.GetComponentsInChildren<AudioSource>(), a => a.clip == clip && a.isPlaying);

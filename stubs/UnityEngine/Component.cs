@@ -28,11 +28,6 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return go.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();

@@ -153,11 +153,6 @@ namespace UnityEngine
             return Data.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Data.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Data.Clear();
@@ -220,7 +215,7 @@ namespace UnityEngine
                 foreach (Object c in FindObjectsOfType(typeof(Camera)))
                 {
                     Camera cam = (Camera)c;
-                    if (cam.enabled && cam.CompareTag("MainCamera"))
+                    if (cam.enabled && cam.gameObject.CompareTag("MainCamera"))
                     {
                         return cam;
                     }

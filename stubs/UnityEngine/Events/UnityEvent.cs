@@ -19,11 +19,6 @@ namespace UnityEngine.Events
             listeners.RemoveAll(l => l == call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         // Listeners added or removed while it runs count from the next call
         public void Invoke()
         {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Enemy state machine driven from Update: each frame follows the player, updates facing, runs the
-/// current state, checks proximity and finally sets the agent speed.
+/// current state, checks for a stun and proximity and finally sets the agent speed.
 /// </summary>
 public class ChaseEnemyBehaviour : Human
 {
@@ -478,7 +478,7 @@ public class ChaseEnemyBehaviour : Human
         // Stands still within 2 units, presumably to attack, unless knocked down.
         if (Mathf.Abs(Vector3.Distance(transform.position, PlayerMother.instance.transform.position)) <= 2 && !hitBehaviour.isKnockedDown)
         {
-            agent.speed = 0;
+            speed = 0;
         }
         else
         {
@@ -499,7 +499,7 @@ public class ChaseEnemyBehaviour : Human
 
     /// <summary>
     /// Runs last in Update, so its agent.speed overrides the value set in CheckIfPlayerNear and by
-    /// the states.
+    /// Trapped; the stop near the player comes through speed.
     /// </summary>
     public virtual void DetermineSpeed()
     {
@@ -539,9 +539,10 @@ public class ChaseEnemyBehaviour : Human
 
         Look();
         DetermineState();
+        CheckIfStunned();
 
-        // A hiding player can't be noticed by proximity or hits this frame.
-        if (PlayerMother.instance.state != PlayerStates.Hiding)
+        // A hiding player can't be noticed by proximity or hits this frame, nor by a stunned enemy.
+        if (PlayerMother.instance.state != PlayerStates.Hiding && state != EnemyStates.Stunned)
         {
             CheckIfPlayerNear();
         }

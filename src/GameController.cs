@@ -202,12 +202,14 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the player where GoToNewArea or the save said, clears the traps left from the last
-    /// scene and closes the loading screen; the items and the saved catches follow a frame later.
+    /// Puts the player and the camera where GoToNewArea or the save said, clears the traps left
+    /// from the last scene and closes the loading screen; the items and the saved catches follow a
+    /// frame later.
     /// </summary>
     void SceneArrived()
     {
         PlayerMother.instance.transform.position = playerNewPosition;
+        Camera.main.transform.position = playerNewPosition + new Vector3(0, 0, -10f);
 
         foreach (TrapPlaced trap in FindObjectsOfType<TrapPlaced>())
         {

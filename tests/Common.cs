@@ -43,6 +43,15 @@ public static class Common
         Host.RunFrames(2);
     }
 
+    /// <summary>
+    /// The player put at a place, with the camera and so the player's view on them.
+    /// </summary>
+    public static void MoveTo(Vector3 at)
+    {
+        PlayerMother.instance.transform.position = at;
+        Camera.main.transform.position = at + new Vector3(0, 0, -10);
+    }
+
     public static void Tap(string button, int after = 30)
     {
         Host.PressButton(button);

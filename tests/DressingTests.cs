@@ -18,7 +18,7 @@ public class DressingTests
 
     static void MoveTo(Vector3 position, float seconds)
     {
-        PlayerMother.instance.transform.position = position;
+        Common.MoveTo(position);
         Host.RunSeconds(seconds);
     }
 

@@ -96,7 +96,7 @@ public class EconomyTests
         Vector3 shopAt = Near + new Vector3(10, 0, 0);
         Action build = () => { coin = World.NewCoin(Near); coin.amount = 2; shop = NewShop(shopAt, 2, 5); };
         Host.Build(build);
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Host.RunFrames(5);
         Assert.False(coin.gameObject.activeSelf);
         Assert.Contains("+2", Popups());
@@ -104,7 +104,7 @@ public class EconomyTests
         Assert.Equal(1, UIManager.instance.Coins.alpha);
         Assert.Equal(2, Save.GetInt("PlayerCoins"));
 
-        Player.transform.position = shopAt;
+        Common.MoveTo(shopAt);
         Host.RunFrames(3);
         Assert.Equal("Give 2 coins?", Prompt());
         Hold("Interact", 20);
@@ -143,7 +143,7 @@ public class EconomyTests
         });
         GameController game = GameController.instance;
         game.coins = 3;
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Hold("Interact", 20);
         shop.SpawnReward();
         shop.GrabEnd();
@@ -151,7 +151,7 @@ public class EconomyTests
         Assert.True(World.Get<CanvasGroup>(UIManager.instance, "InteractUI").alpha < 0.1f);
         Assert.False(World.Get<Animator>(shop, "ani").GetBool("Appear"));
 
-        Player.transform.position = item.transform.position;
+        Common.MoveTo(item.transform.position);
         Host.RunFrames(3);
         Assert.Equal("Buy Bat?", Prompt());
         Host.PressButton("Interact");
@@ -193,7 +193,7 @@ public class EconomyTests
         Player.hitBehaviour.health = 60;
         foreach (InteractiveObject up in ups)
         {
-            Player.transform.position = up.transform.position;
+            Common.MoveTo(up.transform.position);
             Host.RunFrames(4);
             Assert.False(up.gameObject.activeSelf);
         }
@@ -219,7 +219,7 @@ public class EconomyTests
     public void J25_StorageBox()
     {
         Common.BootGame();
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Host.Build(() => { World.NewPickUp("Knife", Near); Thing<StorageBoxGameObject>(Near + new Vector3(6, 0, 0), 2); });
         Host.RunFrames(2);
         Hold("Interact", 20);
@@ -281,7 +281,7 @@ public class EconomyTests
             enemy.EnemyTurnOffEnabled = false;
         });
         Host.RunFrames(2);
-        Player.transform.position = stand;
+        Common.MoveTo(stand);
         Host.RunFrames(3);
         Assert.Equal("Hide", Prompt());
         enemy.ChangeState(EnemyStates.Chase);
@@ -341,7 +341,7 @@ public class EconomyTests
             puzzle.switchesToCheck = new PuzzleSwitch[] { NewPad(Near + new Vector3(5, 0, 0), puzzle) };
         };
         Host.Build(build);
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Host.RunFrames(6);
         PuzzleSwitch pad = puzzle.switchesToCheck[0];
         GameObject reward = puzzle.reward;
@@ -377,12 +377,12 @@ public class EconomyTests
         // Leaving drops it, and out of the player's view it is hidden.
         Host.PressButton("Interact");
         Host.RunFrames(3);
-        Player.transform.position += new Vector3(40, 0, 0);
+        Common.MoveTo(Player.transform.position + new Vector3(40, 0, 0));
         Host.RunFrames(3);
         Host.ReleaseButton("Interact");
         Assert.True(Player.pullObject == null);
         Assert.False(crate.gameObject.activeSelf);
-        Player.transform.position -= new Vector3(40, 0, 0);
+        Common.MoveTo(Player.transform.position - new Vector3(40, 0, 0));
         Host.RunFrames(3);
         Assert.True(crate.gameObject.activeSelf);
 
@@ -468,7 +468,7 @@ public class EconomyTests
             sw = NewSwitch(Near, a, b);
         };
         Host.Build(build);
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Host.RunFrames(3);
         Assert.Equal("Turn Off", Prompt());
         InteractUntil(() => !sw.isOn);
@@ -502,7 +502,7 @@ public class EconomyTests
             sw.hasToInteract = false;
         });
         Host.RunFrames(2);
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Host.RunFrames(3);
         Assert.False(sw.isOn);
         Assert.False(sw.gameObject.activeSelf);
@@ -555,7 +555,7 @@ public class EconomyTests
             barrel = NewProp(Near + new Vector3(10.8f, 0, 0), 80);
         };
         Host.Build(() => { World.NewPickUp("Knife", Near); build(); });
-        Player.transform.position = Near;
+        Common.MoveTo(Near);
         Hold("Interact", 20);
         Stab();
         Assert.Equal(40, vase.health);
@@ -572,7 +572,7 @@ public class EconomyTests
         Assert.Equal(60, barrel.health);
         Assert.False(bullet.gameObject.activeSelf);
         Host.RunSeconds(1);
-        Player.transform.position = Near + new Vector3(10, 0, 0);
+        Common.MoveTo(Near + new Vector3(10, 0, 0));
         Host.RunFrames(2);
         Stab();
         Assert.Equal(0, barrel.health);

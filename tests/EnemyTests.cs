@@ -74,14 +74,27 @@ public class EnemyTests
         Host.Frame();
         Assert.Equal(enemy.runSpeed, agent.speed);
         Assert.Equal(enemy.chaseClip, enemy.audioSource.clip);
-        Until(() => Vector3.Distance(enemy.transform.position, Player.transform.position) < 0.5f, 5);
+        // It stops within 2 units of them.
+        Until(() => Vector3.Distance(enemy.transform.position, Player.transform.position) <= 2, 5);
+        Host.RunSeconds(0.5f);
+        Assert.InRange(Vector3.Distance(enemy.transform.position, Player.transform.position), 1.8f, 2);
+
+        // A hit stuns it for stunTimeMax; then it chases again.
+        enemy.transform.position = Player.transform.position;
+        Collider2D hand = Player.itemAni.GetComponent<Collider2D>();
+        hand.enabled = true;
+        Host.RunFrames(2);
+        hand.enabled = false;
+        Assert.Equal(EnemyStates.Stunned, enemy.state);
+        Assert.InRange(Until(() => enemy.state != EnemyStates.Stunned, 3), enemy.stunTimeMax - 0.1f, enemy.stunTimeMax);
+        Assert.Equal(EnemyStates.Chase, enemy.state);
 
         // Out of the player's view it is off; back in view it is on, wandering.
         Vector3 at = Player.transform.position;
-        Player.transform.position = at + new Vector3(0, 20, 0);
+        Common.MoveTo(at + new Vector3(0, 20, 0));
         Host.RunFrames(3);
         Assert.False(enemy.gameObject.activeSelf);
-        Player.transform.position = at + new Vector3(0, 6, 0);
+        Common.MoveTo(at + new Vector3(0, 6, 0));
         Host.RunFrames(3);
         Assert.True(enemy.gameObject.activeSelf);
         Assert.Equal(EnemyStates.Wander, enemy.state);
@@ -107,7 +120,7 @@ public class EnemyTests
         Assert.InRange(Until(() => enemy.state == EnemyStates.Wander, 2), 0.45f, 0.8f);
 
         // Near, the player is chased and hides: it searches where they were, then wanders.
-        Player.transform.position = enemy.transform.position + new Vector3(0, 1.5f, 0);
+        Common.MoveTo(enemy.transform.position + new Vector3(0, 1.5f, 0));
         Host.Frame();
         Assert.Equal(EnemyStates.Chase, enemy.state);
         Hide();
@@ -149,7 +162,7 @@ public class EnemyTests
         Until(() => killer.state == EnemyStates.Chase, 5);
         Until(() => killer.itemAni.GetBool("EnemySwing"), 5);
         Assert.InRange(Vector3.Distance(killer.transform.position, Player.transform.position), 2.8f, 3);
-        Until(() => Vector3.Distance(killer.transform.position, Player.transform.position) < 0.5f, 3);
+        Until(() => Vector3.Distance(killer.transform.position, Player.transform.position) <= 2, 3);
         Collider2D knife = killer.itemAni.GetComponent<Collider2D>();
         knife.enabled = true;
         Host.RunFrames(2);
@@ -179,12 +192,12 @@ public class EnemyTests
         // Within 10 units the moth chases with its sound and, its cooldown over, attacks; within
         // 6.5 the teeth chases with its sound, within 5 it attacks.
         Host.RunSeconds(3);
-        Player.transform.position = new Vector3(-9, 0, 0);
+        Common.MoveTo(new Vector3(-9, 0, 0));
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Wander, moth.state);
         Assert.Equal(moth.wanderSound, moth.audio.clip);
         Assert.Equal(EnemyStates.Wander, teeth.state);
-        Player.transform.position = new Vector3(-10, 0, 0);
+        Common.MoveTo(new Vector3(-10, 0, 0));
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, moth.state);
         Assert.Equal(moth.chaseSound, moth.audio.clip);
@@ -203,12 +216,12 @@ public class EnemyTests
         teeth.AttackDone();
 
         // Far off, both give up after 10 s; near again they chase until the player hides.
-        Player.transform.position = new Vector3(15, 0, 0);
+        Common.MoveTo(new Vector3(15, 0, 0));
         Host.RunSeconds(9.9f);
         Assert.Equal(EnemyStates.Chase, moth.state);
         Assert.Equal(EnemyStates.Chase, teeth.state);
         Until(() => moth.state == EnemyStates.Wander && teeth.state == EnemyStates.Wander, 0.2f);
-        Player.transform.position = (moth.transform.position + teeth.transform.position) / 2;
+        Common.MoveTo((moth.transform.position + teeth.transform.position) / 2);
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, moth.state);
         Assert.Equal(EnemyStates.Chase, teeth.state);
@@ -249,7 +262,7 @@ public class EnemyTests
 
         // The worm within 6 units, its timer up, prepares; SetRotation turns it to the player over
         // about a second; MimicAttack lunges.
-        Player.transform.position = worm.transform.position + new Vector3(0, -5, 0);
+        Common.MoveTo(worm.transform.position + new Vector3(0, -5, 0));
         Until(() => worm.fullAni.GetBool("Attack"), 4);
         Assert.Equal("WormPrepare", worm.fullAni.currentState);
         Vector3 toPlayer = Player.transform.position - worm.transform.position;
@@ -291,7 +304,7 @@ public class EnemyTests
         });
         NavMeshAgent2D agent = World.Get<NavMeshAgent2D>(snake, "agent");
         Transform body = snake.parts[1];
-        Player.transform.position = new Vector3(0, 6, 0);
+        Common.MoveTo(new Vector3(0, 6, 0));
 
         // The head faces its point, moves by its agent; the body trails.
         Host.RunSeconds(0.5f);
@@ -309,12 +322,12 @@ public class EnemyTests
         Assert.Equal(rest, body.position);
 
         // A player within 3.5 units starts the chase, its light on, at attack speed within 5.
-        Player.transform.position = snake.transform.position + new Vector3(2.5f, 1, 0);
+        Common.MoveTo(snake.transform.position + new Vector3(2.5f, 1, 0));
         Host.RunFrames(2);
         Assert.Equal(EnemyStates.Chase, snake.state);
         Assert.True(snake.light.activeSelf);
         Assert.Equal(snake.attackSpeed, agent.speed);
-        Player.transform.position = snake.transform.position + new Vector3(7, 0, 0);
+        Common.MoveTo(snake.transform.position + new Vector3(7, 0, 0));
         Host.RunFrames(2);
         Assert.Equal(snake.runSpeed, agent.speed);
         Assert.Equal(270, snake.transform.eulerAngles.z, 1);
@@ -400,7 +413,7 @@ public class EnemyTests
         });
 
         // After 3 to 5 s an eye opens; the player near, ground attacks drop on them every 3 to 4 s.
-        Player.transform.position = new Vector3(2, 1, 0);
+        Common.MoveTo(new Vector3(2, 1, 0));
         Assert.InRange(Until(() => boss.currentEye != null, 5.1f), 2.9f, 5.1f);
         float opened = Time.time;
         Assert.Single(eyes.FindAll(e => e.GetComponent<Animator>().GetBool("Open")));

@@ -348,7 +348,7 @@ public class PlayerTests
 
         Host.RunSeconds(1);
         health.health = 10;
-        enemy.transform.position = Player.transform.position + new Vector3(0, 0.6f, 0);
+        enemy.transform.position += Player.transform.position - knife.transform.position;
         knife.enabled = true;
         Host.RunFrames(2);
         knife.enabled = false;
@@ -425,6 +425,8 @@ public class PlayerTests
         Assert.Equal(1, Shown("Break"));
         Assert.Equal("", World.Get<Text>(UIManager.instance, "weaponDurabilityText").text);
 
+        // The player steps back behind the trap: the enemy chasing them steps in.
+        Common.MoveTo(at + new Vector3(0, -3, 0));
         ChaseEnemyBehaviour enemy = Object.FindObjectOfType<ChaseEnemyBehaviour>();
         for (int i = 0; i < 300 && enemy.state != EnemyStates.Trapped; i++)
         {

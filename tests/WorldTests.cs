@@ -40,7 +40,7 @@ public class WorldTests
     // The player stands there a moment; what the prompt then says.
     static string Stand(float x, float y = 0)
     {
-        PlayerMother.instance.transform.position = At(x, y);
+        Common.MoveTo(At(x, y));
         PlayerMother.instance.rb.velocity = Vector2.zero;
         Host.RunFrames(20);
         return Prompt();
@@ -516,7 +516,7 @@ public class WorldTests
         Finish();
 
         // A letter each 0.03 s, but 0.2 s after a comma.
-        PlayerMother.instance.transform.position = At(5);
+        Common.MoveTo(At(5));
         Host.RunFrames(10);
         Assert.Equal("Mom: Hi,", Said());
         Assert.True(UIManager.instance.InCutscene);

@@ -52,6 +52,30 @@ public static class Common
         Camera.main.transform.position = at + new Vector3(0, 0, -10);
     }
 
+    /// <summary>
+    /// A stab with the item in hand as its animation runs it: the build-up done (at full charge
+    /// when charged), the button released, then the hit box on for a few steps.
+    /// </summary>
+    public static void Stab(bool charged)
+    {
+        ItemEvents events = PlayerMother.instance.itemAni.GetComponent<ItemEvents>();
+        Host.PressButton("UseItem");
+        Host.RunFrames(2);
+        if (charged)
+        {
+            events.ChargeMax();
+        }
+        events.DoneBuildUp();
+        Host.ReleaseButton("UseItem");
+        Host.RunFrames(2);
+        events.StabAttack();
+        events.GetComponent<Collider2D>().enabled = true;
+        Host.RunFrames(3);
+        events.GetComponent<Collider2D>().enabled = false;
+        events.EndStab();
+        Host.RunFrames(2);
+    }
+
     public static void Tap(string button, int after = 30)
     {
         Host.PressButton(button);

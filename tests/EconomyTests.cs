@@ -526,24 +526,6 @@ public class EconomyTests
         return prop;
     }
 
-    // A charged stab as its animation plays it; the strike turns the item's hit box on.
-    static void Stab()
-    {
-        ItemEvents events = Player.itemAni.GetComponent<ItemEvents>();
-        Host.PressButton("UseItem");
-        Host.RunFrames(2);
-        events.ChargeMax();
-        events.DoneBuildUp();
-        Host.ReleaseButton("UseItem");
-        Host.RunFrames(2);
-        events.StabAttack();
-        events.GetComponent<Collider2D>().enabled = true;
-        Host.RunFrames(3);
-        events.GetComponent<Collider2D>().enabled = false;
-        events.EndStab();
-        Host.RunFrames(2);
-    }
-
     [Fact]
     public void J29_BreakableProps()
     {
@@ -557,7 +539,7 @@ public class EconomyTests
         Host.Build(() => { World.NewPickUp("Knife", Near); build(); });
         Common.MoveTo(Near);
         Hold("Interact", 20);
-        Stab();
+        Common.Stab(true);
         Assert.Equal(40, vase.health);
         Assert.Contains("60", Popups());
         Assert.Equal(14, Player.equippedItem.currentDurability);
@@ -574,7 +556,7 @@ public class EconomyTests
         Host.RunSeconds(1);
         Common.MoveTo(Near + new Vector3(10, 0, 0));
         Host.RunFrames(2);
-        Stab();
+        Common.Stab(true);
         Assert.Equal(0, barrel.health);
         Assert.Equal(barrel.destroyedSprite, barrel.sr.sprite);
         Assert.False(barrel.GetComponent<BoxCollider2D>().enabled);

@@ -66,24 +66,6 @@ public class PlayerTests
         return shown;
     }
 
-    // An uncharged stab as the knife's animation runs it: the build-up done, the button released,
-    // then the hit box on for a few steps.
-    static void Stab()
-    {
-        ItemEvents events = Player.itemAni.GetComponent<ItemEvents>();
-        Host.PressButton("UseItem");
-        Host.RunFrames(2);
-        events.DoneBuildUp();
-        Host.ReleaseButton("UseItem");
-        Host.RunFrames(1);
-        events.StabAttack();
-        events.GetComponent<Collider2D>().enabled = true;
-        Host.RunFrames(3);
-        events.GetComponent<Collider2D>().enabled = false;
-        events.EndStab();
-        Host.RunFrames(1);
-    }
-
     static float Pitch()
     {
         float pitch;
@@ -298,7 +280,7 @@ public class PlayerTests
 
         knife.currentDurability = 2;
         enemy.transform.position = Player.transform.position + new Vector3(0, 0.6f, 0);
-        Stab();
+        Common.Stab(false);
         Assert.Equal(20, hit.health);
         Assert.Contains(Numbers(), t => t.text == "20" && t.color.Equals(Color.white));
         Assert.Equal("Knife is badly damaged!", World.Get<Text>(UIManager.instance, "weaponDurabilityText").text);
@@ -306,7 +288,7 @@ public class PlayerTests
 
         Host.RunSeconds(1);
         enemy.transform.position = Player.transform.position + new Vector3(0, 0.6f, 0);
-        Stab();
+        Common.Stab(false);
         Assert.Equal(0, hit.health);
         Assert.False(enemy.GetComponent<BoxCollider2D>().enabled);
         Assert.True(hit.dropItem.activeSelf);

@@ -262,20 +262,11 @@ public class DressingTests
             Assert.InRange(count, 300, 500);
         }
 
-        int[] weighted = Counts(Weighted(sprites, 3, 1), sprites);
-        Assert.InRange(weighted[1], 320, 480);
-        Assert.Equal(1600, weighted[0] + weighted[1]);
-    }
-
-    [Fact]
-    public void J40_ZeroWeights()
-    {
-        Common.Boot();
-        Sprite[] sprites = { World.NewSprite("Grass"), World.NewSprite("Moss"), World.NewSprite("Dirt") };
-        Assert.Equal(new int[] { 0, 1600, 0 }, Counts(Weighted(sprites, 0, 1), sprites));
-        int[] counts = Counts(Weighted(sprites, 1, 0, 1), sprites);
-        Assert.Equal(0, counts[1]);
-        Assert.InRange(counts[0], 700, 900);
+        // A zero weight is never picked.
+        int[] weighted = Counts(Weighted(sprites, 3, 0, 1), sprites);
+        Assert.Equal(0, weighted[1]);
+        Assert.InRange(weighted[2], 320, 480);
+        Assert.Equal(1600, weighted[0] + weighted[2]);
     }
 
     // A person with a body, head, body and legs drawn from the named sheet.

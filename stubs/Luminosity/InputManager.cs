@@ -1,11 +1,11 @@
-// Stand-in for Luminosity.IO's InputManager (Luminosity InputManager): named buttons and axes played by the host; a control scheme per player.
+// Stand-in for Luminosity.IO's InputManager (Luminosity InputManager): named buttons and axes played by the host; the one player's control scheme.
 using UnityEngine;
 
 namespace Luminosity.IO
 {
     public enum PlayerID
     {
-        One, Two, Three, Four
+        One
     }
 
     public class ControlScheme
@@ -21,7 +21,7 @@ namespace Luminosity.IO
     public static class InputManager
     {
         static ControlScheme[] schemes = { new ControlScheme("Keyboard"), new ControlScheme("Xbox"), new ControlScheme("XboxMac") };
-        static ControlScheme[] playerSchemes = { schemes[0], schemes[0], schemes[0], schemes[0] };
+        static ControlScheme playerScheme = schemes[0];
 
         public static bool GetButton(string name, PlayerID playerID = PlayerID.One)
         {
@@ -45,7 +45,7 @@ namespace Luminosity.IO
 
         public static ControlScheme GetControlScheme(PlayerID playerID)
         {
-            return playerSchemes[(int)playerID];
+            return playerScheme;
         }
 
         // An unknown name leaves the scheme as it is
@@ -55,20 +55,17 @@ namespace Luminosity.IO
             {
                 if (scheme.Name == name)
                 {
-                    playerSchemes[(int)playerID] = scheme;
+                    playerScheme = scheme;
                     return;
                 }
             }
             Debug.LogError("A control scheme named '" + name + "' does not exist");
         }
 
-        // Host side: Host.Reset puts every player back on Keyboard
+        // Host side: Host.Reset puts the player back on Keyboard
         public static void HostReset()
         {
-            for (int i = 0; i < playerSchemes.Length; i++)
-            {
-                playerSchemes[i] = schemes[0];
-            }
+            playerScheme = schemes[0];
         }
     }
 }

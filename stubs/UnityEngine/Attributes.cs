@@ -25,10 +25,6 @@ namespace UnityEngine
     [System.AttributeUsage(System.AttributeTargets.Field)]
     public class TextAreaAttribute : System.Attribute
     {
-        public TextAreaAttribute()
-        {
-        }
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
         }

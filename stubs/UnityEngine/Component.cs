@@ -33,11 +33,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return go.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentsInChildren<T>(includeInactive);
@@ -63,11 +58,6 @@ namespace UnityEngine
                     Host.Refresh(this);
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && go.activeInHierarchy; }
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
         public const float PI = 3.14159274f;
 
         public static float Abs(float f) { return System.Math.Abs(f); }
-        public static int Abs(int i) { return System.Math.Abs(i); }
         public static float Sin(float f) { return (float)System.Math.Sin(f); }
         public static float Cos(float f) { return (float)System.Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
@@ -18,19 +17,6 @@ namespace UnityEngine
         public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 
         public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             if (value < min)
             {

@@ -28,25 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Host.coroutines.ToArray())
-            {
-                if (c.owner == this && c.routine == routine)
-                {
-                    Host.StopCoroutine(c);
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Host.StopCoroutine(routine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             Host.StopCoroutines(this);

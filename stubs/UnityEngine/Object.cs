@@ -58,22 +58,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
+            return (T)Cloner.Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
+            return (T)Cloner.Clone(original, parent);
         }
 
         public static void Destroy(Object obj, float t = 0)
@@ -145,7 +135,7 @@ namespace UnityEngine
     // hierarchy point at the copy's own parts, lists and arrays are new, plain [Serializable] objects are copied.
     static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             if (!(original is GameObject) && !(original is Component))
@@ -171,15 +161,10 @@ namespace UnityEngine
                 t.parentT = parent;
                 parent.children.Add(t);
             }
-            else if (!placed)
+            else
             {
                 t.position = source.transform.position;
                 t.rotation = source.transform.rotation;
-            }
-            if (placed)
-            {
-                t.position = position;
-                t.rotation = rotation;
             }
             Host.RefreshTree(root);
             return (Object)map[original];

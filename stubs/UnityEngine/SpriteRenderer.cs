@@ -4,8 +4,7 @@ namespace UnityEngine
     public enum SpriteMaskInteraction
     {
         None,
-        VisibleInsideMask,
-        VisibleOutsideMask
+        VisibleInsideMask
     }
 
     public class Renderer : Component

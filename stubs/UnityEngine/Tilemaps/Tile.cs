@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Tilemaps' TileBase, Tile, ITilemap and TileData (Unity engine): a tile gives a cell's sprite and color.
+// Stand-in for UnityEngine.Tilemaps' TileBase, Tile, ITilemap and TileData (Unity engine): a tile gives a cell's sprite.
 namespace UnityEngine.Tilemaps
 {
     public class ITilemap
@@ -8,7 +8,6 @@ namespace UnityEngine.Tilemaps
     public struct TileData
     {
         public Sprite sprite;
-        public Color color;
     }
 
     public class TileBase : ScriptableObject
@@ -21,12 +20,10 @@ namespace UnityEngine.Tilemaps
     public class Tile : TileBase
     {
         public Sprite sprite;
-        public Color color = Color.white;
 
         public override void GetTileData(Vector3Int position, ITilemap tilemap, ref TileData tileData)
         {
             tileData.sprite = sprite;
-            tileData.color = color;
         }
     }
 }

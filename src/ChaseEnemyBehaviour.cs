@@ -492,7 +492,9 @@ public class ChaseEnemyBehaviour : Human
         {
             Debug.Log("CheckIfHearPlayer");
             ChangeState(EnemyStates.Search);
-            target = PlayerMother.instance.transform.position;
+            // Search heads for the last known position, so the heard one becomes it.
+            PlayerMother.instance.lastKnownPosition = PlayerMother.instance.transform.position;
+            target = PlayerMother.instance.lastKnownPosition;
         }
     }
     #endregion

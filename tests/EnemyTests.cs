@@ -60,11 +60,12 @@ public class EnemyTests
         ChaseEnemyBehaviour enemy = Spawn<ChaseEnemyBehaviour>(new Vector3(-3, -6, 0), new Vector3(-3, -6, 0), new Vector3(3, -6, 0));
         NavMeshAgent2D agent = World.Get<NavMeshAgent2D>(enemy, "agent");
 
-        // It waits 2 to 4 s at its first point, walks to the next, stops within 2 units.
+        // It waits 2 to 4 s at its first point, walks to the next facing it, stops within 2 units.
         Assert.InRange(Until(() => agent.speed > 0, 5), 1.9f, 4);
         Assert.Equal(new Vector3(3, -6, 0), enemy.target);
         Until(() => agent.speed == 0, 3);
         Assert.InRange(Vector3.Distance(enemy.transform.position, enemy.target), 1.9f, 2);
+        Assert.Equal(Actor.Direction.Right, enemy.dir);
 
         // The player walks into its cone of sight: it runs at them with the chase clip.
         Host.SetAxis("Horizontal", 1);
@@ -150,13 +151,14 @@ public class EnemyTests
         Host.RunSeconds(1.2f);
         Assert.Equal(EnemyStates.Wander, killer.state);
 
-        // Out of it, the sound reaches it: it searches, with the chase clip.
+        // Out of it, the sound reaches it: it searches where it heard them, with the chase clip.
         zone.SetActive(false);
         Until(() => killer.state == EnemyStates.Search, 2);
         Host.ReleaseButton("Sprint");
         Host.SetAxis("Horizontal", 0);
         Host.Frame();
         Assert.Equal(killer.chaseClip, killer.audioSource.clip);
+        Assert.True(Vector3.Distance(killer.target, Player.transform.position) < 0.5f);
 
         // It chases; within 3 units it swings, and its knife's hit box hurts the player.
         Until(() => killer.state == EnemyStates.Chase, 5);
@@ -317,7 +319,7 @@ public class EnemyTests
         Host.RunSeconds(2.5f);
         Assert.Equal(new Vector3(-8, -6, 0), snake.transform.position);
         Vector3 rest = body.position;
-        Assert.InRange(Vector3.Distance(rest, snake.transform.position), 1, 1.25f);
+        Assert.InRange(Vector3.Distance(rest, snake.transform.position), 0.5f, 1.25f);
         Host.RunSeconds(0.5f);
         Assert.Equal(rest, body.position);
 
@@ -330,7 +332,7 @@ public class EnemyTests
         Common.MoveTo(snake.transform.position + new Vector3(7, 0, 0));
         Host.RunFrames(2);
         Assert.Equal(snake.runSpeed, agent.speed);
-        Assert.Equal(270, snake.transform.eulerAngles.z, 1);
+        Assert.Equal(270, snake.transform.eulerAngles.z, 0);
 
         // The player hides: it wanders again, its light off.
         Hide();

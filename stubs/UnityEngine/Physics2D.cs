@@ -17,6 +17,8 @@ namespace UnityEngine
         // Linear drag as set in the inspector (mass is 1).
         public float drag;
         Vector2 force;
+        // The part of velocity that a NavMeshAgent2D walks: forces and drag leave it alone.
+        internal Vector2 walk;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -32,8 +34,9 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            velocity += (force + new Vector2(0, -9.81f * gravityScale)) * dt;
-            velocity *= 1 / (1 + dt * drag);
+            Vector2 own = (Vector3)velocity - walk;
+            own += (force + new Vector2(0, -9.81f * gravityScale)) * dt;
+            velocity = own * (1 / (1 + dt * drag)) + walk;
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
         }

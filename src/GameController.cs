@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using SimpleJSON;
 
 /// <summary>
-/// The run's state. Its GameObject, with the player, camera and HUD under it, is kept across scene
-/// loads; the copy that a newly loaded scene brings destroys its own GameObject.
+/// The run's state. Its GameObject, with the player, camera, HUD and pool under it, is kept across
+/// scene loads; the copy that a newly loaded scene brings destroys its own GameObject.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -222,7 +222,8 @@ public class GameController : MonoBehaviour
 
     IEnumerator AfterArrival()
     {
-        // Waits a frame, so that a new scene's HUD and pool have set themselves up.
+        // Waits a frame: the HUD and the pool kept under this object fill themselves in their first
+        // Start, and a new scene's enemies set themselves up in theirs.
         yield return null;
 
         ItemsChanged();
@@ -244,6 +245,11 @@ public class GameController : MonoBehaviour
                     trap.trapNum = i;
                     trap.trappedEnemy = enemy;
                     trap.transform.position = new Vector3(save.GetFloat("Trap_X" + i), save.GetFloat("Trap_Y" + i), 0);
+                    // The enemy, and so its EnemyTurnOff helper, stands at the trap; the trap has
+                    // its Start before LoadTrap shows it sprung.
+                    enemy.transform.position = trap.transform.position;
+                    trap.gameObject.SetActive(true);
+                    yield return null;
                     trap.LoadTrap();
                 }
             }

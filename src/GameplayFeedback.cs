@@ -33,9 +33,9 @@ public class GameplayFeedback : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(freezeTime);
 
-        // Only undone if nothing else changed the time scale meanwhile, so slow motion comes back
-        // as it was.
-        if (Time.timeScale == 0)
+        // Only undone if nothing else changed the time scale meanwhile and the game was not paused,
+        // so slow motion comes back as it was.
+        if (Time.timeScale == 0 && !PlayerMother.instance.paused)
         {
             Time.timeScale = timeScale;
         }

@@ -246,14 +246,15 @@ public class PlayerMother : Human
     //Checking if we are using an items
     public void UseItem()
     {
-        // A worn-out item gets ItemDone and is swapped for emptyItem before any input is read this
-        // frame.
+        // A worn-out item gets ItemDone and is swapped for emptyItem, in the HUD too, before any
+        // input is read this frame.
         if(GameController.instance.playerInventory[GameController.instance.currentItem].currentDurability <= 0)
         {
             GameController.instance.playerInventory[GameController.instance.currentItem].ItemDone(this);
             GameController.instance.playerInventory[GameController.instance.currentItem] = GameController.instance.emptyItem;
             GameController.instance.playerInventory[GameController.instance.currentItem].ItemEquipped(this);
             equippedItem = GameController.instance.playerInventory[GameController.instance.currentItem];
+            UIManager.instance.UpdateInventory(GameController.instance.playerInventory);
         }
 
         // Unscaled time keeps the cycle delay the same during slow motion and pause.

@@ -299,6 +299,7 @@ public class PlayerTests
         Assert.Equal(2, Shown("BrokenItem"));
         Assert.Same(GameController.instance.emptyItem, Inventory[0]);
         Assert.Same(GameController.instance.emptyItem, Player.equippedItem);
+        Assert.Same(GameController.instance.emptyItem, UIManager.instance.inventoryUI[0].thisItem);
     }
 
     [Fact]
@@ -370,17 +371,18 @@ public class PlayerTests
         Host.RunFrames(2);
         Assert.False(Player.isUsingItem);
         Assert.Same(GameController.instance.emptyItem, Inventory[0]);
+        Assert.Same(GameController.instance.emptyItem, UIManager.instance.inventoryUI[0].thisItem);
         Assert.Equal("", World.Get<Text>(UIManager.instance, "weaponDurabilityText").text);
     }
 
     static readonly Vector3 TrapSpot = new Vector3(3, 2, 0);
 
-    // A scene with the core, the player (as saved) at TrapSpot and an enemy that walks south
-    // through it.
-    static void TrapScene()
+    // A scene with the core, the player (as saved) south of TrapSpot by the given distance and an
+    // enemy that walks south through it.
+    static void TrapScene(float south = 0)
     {
         PlayerPrefs.SetFloat("PlayerPositionX", TrapSpot.x);
-        PlayerPrefs.SetFloat("PlayerPositionY", TrapSpot.y);
+        PlayerPrefs.SetFloat("PlayerPositionY", TrapSpot.y - south);
         Host.RegisterScene("TrapTest", () =>
         {
             World.BuildCore();
@@ -404,6 +406,7 @@ public class PlayerTests
         Assert.Equal(at.x, SaveManager.instance.GetFloat("Trap_X1"));
         Assert.Equal(at.y, SaveManager.instance.GetFloat("Trap_Y1"));
         Assert.Same(GameController.instance.emptyItem, Inventory[0]);
+        Assert.Same(GameController.instance.emptyItem, UIManager.instance.inventoryUI[0].thisItem);
         Assert.Equal(1, Shown("Break"));
         Assert.Equal("", World.Get<Text>(UIManager.instance, "weaponDurabilityText").text);
 
@@ -430,6 +433,18 @@ public class PlayerTests
         Assert.Equal(at, trap.transform.position);
         Assert.True((enemy.transform.position - at).magnitude < 0.1f);
         Assert.False(enemy.GetComponent<Collider2D>().enabled);
+
+        // Continued with the trap in view and the enemy's start out of it: the caught enemy stands
+        // in the sprung trap.
+        World.Boot(Host.PrefsPath);
+        TrapScene(3);
+        Host.RunFrames(3);
+        enemy = Object.FindObjectOfType<ChaseEnemyBehaviour>();
+        trap = Object.FindObjectOfType<TrapPlaced>();
+        Assert.NotNull(enemy);
+        Assert.Equal(EnemyStates.Trapped, enemy.state);
+        Assert.True((enemy.transform.position - at).magnitude < 0.1f);
+        Assert.Same(trap.trapActivated, trap.GetComponent<SpriteRenderer>().sprite);
     }
 
     static string Prompt()

@@ -10,6 +10,7 @@ public class InGamePauseMenu : MonoBehaviour
         if (gameObject.activeInHierarchy == true)
         {
             Time.timeScale = 1.0f;
+            PlayerMother.instance.paused = false;
             UIManager.instance.AllUIDisappear();
         }
 

@@ -69,6 +69,8 @@ public class MenuScript : MonoBehaviour
         //EMERGENCY RESET
         if(Input.GetKeyDown(KeyCode.K))
         {
+            // Time.timeScale carries across scene loads; from the pause menu it would stay 0.
+            Time.timeScale = 1.0f;
             PlayerPrefs.DeleteAll();
             UIManager.instance.LoadingActive("PARANOIHELL_TitleScreen");
         }
@@ -107,6 +109,8 @@ public class MenuScript : MonoBehaviour
             timer = 0;
             if (selectedCol >= colList.list.Count) selectedCol = 0;
         }
+        // A shorter column moved to keeps the selection on its last button.
+        if (selectedButton >= colList.list[selectedCol].buttonList.Count) selectedButton = colList.list[selectedCol].buttonList.Count - 1;
         
         //SELECT
         if (InputManager.GetButtonDown("Submit", PlayerID.One))

@@ -8,7 +8,8 @@ public class ViewControls : MonoBehaviour {
 
 	public GameObject[] controlDisplay;
 
-	void Start () {
+	// Each time the screen opens, so a scheme changed in Options shows.
+	void OnEnable () {
 		// A missing key gives an empty string, which falls through to category 2.
 		string controlType = PlayerPrefs.GetString("ControlType").ToString();
 		

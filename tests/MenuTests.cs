@@ -102,15 +102,19 @@ public class MenuTests
         Assert.Equal("TitleTheme", SFXManager.instance.mainMusic.clip.name);
         Assert.True(SFXManager.instance.mainMusic.isPlaying);
 
-        // Up and Down wrap within the column, Left and Right wrap over the columns.
+        // Up and Down wrap within the column, Left and Right wrap over the columns and keep the
+        // selection within the shorter one.
         Common.Tap("Up");
         Assert.Equal(1, menu.selectedButton);
         Common.Tap("Down");
         Assert.Equal(0, menu.selectedButton);
         Common.Tap("Left");
         Assert.Equal(1, menu.selectedCol);
+        Common.Tap("Up");
         Common.Tap("Right");
         Assert.Equal(0, menu.selectedCol);
+        Assert.Equal(1, menu.selectedButton);
+        Common.Tap("Down");
 
         string[] kept = { "ControlType", "XboxMac", "CostumeSelected", "Morgan", "clairefound", "true",
             "strangemanfound", "true", "lostchildfound", "true", "morganfound", "true", "deformedcopfound", "true",
@@ -203,6 +207,7 @@ public class MenuTests
         Host.Release(KeyCode.K);
         Host.RunFrames(10);
         Assert.EndsWith("TitleScreen", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
         Assert.False(PlayerPrefs.HasKey("StartedGame"));
         Assert.False(PlayerPrefs.HasKey("morganfound"));
         Assert.Null(GameObject.Find("GameController"));
@@ -414,6 +419,19 @@ public class MenuTests
                 Assert.Equal(c == shown[i], view.controlDisplay[c].activeSelf);
             }
         }
+
+        // Options turns Keyboard to Xbox on the same title: the screen shows it when opened again.
+        Common.Boot();
+        MainMenuScript main = Title();
+        Click(main.menu, "Controls");
+        ViewControls controls = Object.FindObjectOfType<ViewControls>();
+        Click(Menu(controls.gameObject), "Back");
+        Click(main.menu, "Options");
+        MenuScript options = Menu(Object.FindObjectOfType<Options>().gameObject);
+        Click(options, "Controls");
+        Click(options, "Back");
+        Click(main.menu, "Controls");
+        Assert.True(controls.catergoryOn[1].activeSelf);
     }
 
     [Fact]
@@ -522,6 +540,12 @@ public class MenuTests
         Click(Menu(PauseScreen()), "Resume");
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseScreen().activeSelf);
+        // Looking slows time again.
+        Host.PressButton("Look");
+        Host.RunFrames(2);
+        Assert.Equal(0.25f, Time.timeScale);
+        Host.ReleaseButton("Look");
+        Host.RunFrames(2);
 
         Common.Tap("Pause", 2);
         Click(Menu(PauseScreen()), "Quit");
@@ -537,8 +561,10 @@ public class MenuTests
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseScreen().activeSelf);
 
+        // Opened during a hit-stop: the pause outlasts it.
+        GameplayFeedback.instance.OnFreezeFrameLong();
         Callback<GameOverlayActivated_t>.HostRaise(new GameOverlayActivated_t { m_bActive = 1 });
-        Host.RunFrames(1);
+        Host.RunSeconds(0.2f);
         Assert.Equal(0, Time.timeScale);
         Assert.True(PauseScreen().activeSelf);
         Assert.True(PlayerMother.instance.paused);

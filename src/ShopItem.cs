@@ -25,6 +25,10 @@ public class ShopItem : InteractiveObject
                 bought = true;
                 priceDisplay.gameObject.SetActive(false);
             }
+            else
+            {
+                itemCollider.enabled = false;
+            }
         }
         else
         {

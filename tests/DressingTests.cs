@@ -202,6 +202,7 @@ public class DressingTests
         });
         Image overlay = UIManager.instance.outofbounds;
         Host.RunFrames(2);
+        Assert.Equal(0, overlay.color.a);
         Assert.Equal(Color.clear, edge.GetComponent<SpriteRenderer>().color);
 
         MoveTo(At(40, 0), 2);

@@ -132,7 +132,7 @@ public class EconomyTests
         Common.BootGame();
         ShopBehaviour shop = null;
         ShopItem item = null;
-        Host.Build(() =>
+        Action build = () =>
         {
             shop = NewShop(Near, 3);
             item = Thing<ShopItem>(Near + new Vector3(6, 0, 0), 2);
@@ -140,7 +140,12 @@ public class EconomyTests
             item.itemName = "Bat";
             item.priceDisplay = World.Add<TextMeshPro>(World.NewObject("Price", item.transform));
             item.itemCollider = World.NewObject("Item", item.transform).AddComponent<BoxCollider2D>();
-        });
+        };
+        Host.Build(build);
+        Host.RunFrames(1);
+        // Saved unbought, it is still out of reach after Continue.
+        Reload(build);
+        Assert.False(item.itemCollider.enabled);
         GameController game = GameController.instance;
         game.coins = 3;
         Common.MoveTo(Near);
@@ -301,6 +306,8 @@ public class EconomyTests
         spot.detectEnemy = true;
         Host.RunFrames(3);
         Assert.Equal("CAN'T HIDE", Prompt());
+        InteractUntil(() => Player.state != PlayerStates.Active);
+        Assert.Equal(PlayerStates.Active, Player.state);
     }
 
     // Something moveable: tagged, with a body.

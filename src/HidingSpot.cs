@@ -52,8 +52,9 @@ public class HidingSpot : InteractiveObject
                 UIManager.instance.UpdateInteractUI(uiSpot, "CAN'T HIDE");
             }
         }
-        // Entering needs more than 1 s in the trigger and no detected enemy. Leaving needs more than 2 s after the reset
-        // on entry, so a held Interact can't pop the player straight back out.
+        // Entering needs more than 1 s in the trigger and no detected enemy. Leaving needs more
+        // than 2 s after the reset on entry, so a held Interact can't pop the player straight
+        // back out.
         if (checkPlayer(collision) && hitInput() && timer > 1.0f && detectEnemy == false && PlayerMother.instance.state == PlayerStates.Active)
         {
             // Sets EnterHiding, not Hiding, so the exit check below can't fire in the same call.

@@ -139,6 +139,7 @@ public class CutsceneBehaviour : InteractiveObject
                             if (!hasItem)
                             {
                                 UIManager.instance.DisplayCurrentDialogue(sequenceNoItem);
+                                return;
                             }
                         }
                         else if (string.IsNullOrEmpty(needsItem))
@@ -146,8 +147,8 @@ public class CutsceneBehaviour : InteractiveObject
                             UIManager.instance.DisplayCurrentDialogue(sequence);
                         }
                  
-                        // Runs after either branch, so without the item a HappenOnce cutscene is
-                        // still used up after the no-item dialogue.
+                        // Only the sequence itself uses up a HappenOnce cutscene; the no-item
+                        // dialogue returned above.
                         CheckIfHappenOnce();
                     }
                 }

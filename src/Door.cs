@@ -115,8 +115,13 @@ public class Door : InteractiveObject
             OpenClose();
         }
 
-        // Break effects start once enemystuck reaches 5 and the lock is forced off at 8, and
-        // enemystuck is reset only when an enemy hitbox leaves.
+        // Seconds an enemy presses against the locked door. Break effects start once enemystuck
+        // reaches 5 and the lock is forced off at 8, and enemystuck is reset only when an enemy
+        // hitbox leaves.
+        if (collision.tag == "EnemyHitBox" && locked)
+        {
+            enemystuck += Time.deltaTime;
+        }
         if (collision.tag == "EnemyItem" && enemystuck >= 5f)
         {
             GameObject spawn = ObjectPooler.sharedInstance.GetPooledObject("Break");

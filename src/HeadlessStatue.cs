@@ -58,8 +58,7 @@ public class HeadlessStatue : InteractiveObject
             {
                 for (int i = 0; i < GameController.instance.playerInventory.Count; i++)
                 {
-                    // The outer test needs needsKey to contain the item name. The slot actually
-                    // cleared below must instead have an item name containing needsKey.
+                    // needsKey must contain the item name, here and for the slot cleared below.
                     if (GameController.instance.playerInventory[i] != null && needsKey.ToLower().Contains(GameController.instance.playerInventory[i].itemName.ToLower()))
                     {
                         var pooledObject = ObjectPooler.sharedInstance.GetPooledObject("Break");
@@ -76,7 +75,7 @@ public class HeadlessStatue : InteractiveObject
                             // first key is consumed.
                             if (ObjectDisappear.activeInHierarchy)
                             {
-                                if (GameController.instance.playerInventory[j].itemName.ToLower().Contains(needsKey.ToLower()))
+                                if (GameController.instance.playerInventory[j] != null && needsKey.ToLower().Contains(GameController.instance.playerInventory[j].itemName.ToLower()))
                                 {
                                     GameController.instance.playerInventory[j] = emptyItem;
                                     GameController.instance.playerInventory[j].Initialize();

@@ -39,6 +39,18 @@ public class HoldObjectTrigger : InteractiveObject
         {
             timer = 99;
 
+            // A needed key counts once found in the inventory, until the player leaves.
+            if (!string.IsNullOrEmpty(needsKey) && !hasItem)
+            {
+                foreach (Item item in GameController.instance.playerInventory)
+                {
+                    if (item != null && needsKey.ToLower().Contains(item.itemName.ToLower()))
+                    {
+                        hasItem = true;
+                    }
+                }
+            }
+
             // The key prompt appears only while Interact isn't held. Holding switches to the hold
             // UI.
             if (!string.IsNullOrEmpty(needsKey) && !Luminosity.IO.InputManager.GetButton("Interact", Luminosity.IO.PlayerID.One))
@@ -55,7 +67,7 @@ public class HoldObjectTrigger : InteractiveObject
             UIManager.instance.UpdateInteractHoldSlider(holdTime);
             UIManager.instance.InteractHoldSlider.maxValue = holdWaitTimeMax;
 
-            if (Luminosity.IO.InputManager.GetButton("Interact", Luminosity.IO.PlayerID.One))
+            if (Luminosity.IO.InputManager.GetButton("Interact", Luminosity.IO.PlayerID.One) && (string.IsNullOrEmpty(needsKey) || hasItem))
             {
                 particleTime += Time.deltaTime;
 
@@ -160,9 +172,17 @@ public class HoldObjectTrigger : InteractiveObject
             Debug.Log("EVENT SET TO: " + SaveManager.instance.GetString(eventKey));
         }
 
+        if (removeItem && hasItem)
+        {
+            GameController.instance.RemoveItem(needsKey);
+            hasItem = false;
+        }
+
         SetObjects();
 
+        // Another activation needs another full hold.
         timer = 0;
+        holdTime = 0;
     }
 
     public void SetObjects()

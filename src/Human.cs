@@ -47,17 +47,19 @@ public class Human : Actor
             (Sprite)SpriteSheet[7],
         };
 
-        // A sheet with 11 entries gets HeadExtras but only one entry, so facing up or sideways
-        // with a HeadExtra reads past its end.
+        // A head extra has the one sprite, entry 10, for every direction.
         if(SpriteSheet.Length > 10)
         {
             HeadExtras = new Sprite[]
             {
                 (Sprite)SpriteSheet[10],
+                (Sprite)SpriteSheet[10],
+                (Sprite)SpriteSheet[10],
+                (Sprite)SpriteSheet[10],
             };
         }
 
-        if(SpriteSheet.Length > 11)
+        if(SpriteSheet.Length > 12)
         {
             HeadExtrasBack = new Sprite[]
             {
@@ -67,7 +69,7 @@ public class Human : Actor
                 (Sprite)SpriteSheet[12],  
             };
         }
-        if(SpriteSheet.Length > 11)
+        if(SpriteSheet.Length > 12)
         {
             Hats = new Sprite[]
             {

@@ -93,6 +93,8 @@ public class MainMenuScript : MonoBehaviour
         string hardUnlocked = PlayerPrefs.GetString("HardUnlocked");
 
         PlayerPrefs.DeleteAll();
+        // The SaveManager kept from a game played before still holds that game's pending changes.
+        if (SaveManager.instance) SaveManager.instance.RevertToLastSave();
 
         if (isDemo) 
         {

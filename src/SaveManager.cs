@@ -95,8 +95,9 @@ public class SaveManager : MonoBehaviour
     public void DeleteData()
     {
         // Erases all PlayerPrefs, including settings such as the control scheme, not only game
-        // progress.
+        // progress, and the pending changes, so nothing deleted is read or saved again.
         PlayerPrefs.DeleteAll();
+        RevertToLastSave();
     }
 
     #endregion

@@ -22,6 +22,9 @@ public class switchObject : InteractiveObject
 		{
 			// If the state is already set after entering the level
 			var load = SaveManager.instance.GetString("SwitchIsOn", gameObject);
+			// An automatic switch saved in the other state has fired already and stays hidden.
+			if (!hasToInteract && load.Contains("true") != isOn)
+				gameObject.SetActive(false);
 			// Any saved text containing true restores the switch as on; everything else means off.
 			if (load.Contains("true"))
 				isOn = true;

@@ -468,7 +468,7 @@ public class UIManager : MonoBehaviour
         {
             StopCoroutine("InvPos");
 
-            StartCoroutine(InvPos(pos));
+            StartCoroutine("InvPos", pos);
         }
     }
 
@@ -593,7 +593,7 @@ public class UIManager : MonoBehaviour
     {
         StopCoroutine("InvSelector");
 
-        StartCoroutine(InvSelector(invId));
+        StartCoroutine("InvSelector", invId);
     }
 
     /// <summary>
@@ -764,8 +764,8 @@ public class UIManager : MonoBehaviour
             pauseHolder.SetActive(true);
             optionsHolder.SetActive(false);
 
-            // Stops every fade, including the dialogue coroutines, so the bars stay fully shown
-            // while paused.
+            // Stops every fade, including the dialogue coroutines until the unpause, so the bars
+            // stay fully shown while paused.
             StopAllCoroutines();
 
             Coins.alpha = 1;
@@ -796,6 +796,14 @@ public class UIManager : MonoBehaviour
             }
 
             StopAllCoroutines();
+
+            // A dialogue that the pause stopped types its line again and takes input again.
+            if (InCutscene)
+            {
+                dialogueText.text = string.Empty;
+                StartCoroutine("TypeText");
+                StartCoroutine("CutsceneMode");
+            }
 
             Coins.alpha = 0;
             Health.alpha = 0;

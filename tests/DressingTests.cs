@@ -295,10 +295,17 @@ public class DressingTests
         Host.Build(() =>
         {
             son = NewPerson<Son>("Son", At(-20, 0));
+            Host.SetField(son, "HeadExtra", Part("HeadExtra", son.transform));
             mom = NewPerson<ClaireMom>("Mom", At(-25, 0));
+            // A sheet without hats (12 entries) sets her up all the same, with no error.
+            Host.RegisterAssets("SpriteSheets/Mom", Resources.LoadAll("SpriteSheets/Mom")[..12]);
         });
         SpriteRenderer head = World.Get<SpriteRenderer>(son, "Head");
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetError(log);
         Host.RunSeconds(1);
+        System.Console.SetError(new System.IO.StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+        Assert.DoesNotContain("Error:", log.ToString());
         Assert.Equal(At(-20, 0), son.transform.position);
         Assert.Equal("Son_0", head.sprite.name);
         Assert.Equal(0, son.fullAni.GetFloat("Walk"));
@@ -312,6 +319,8 @@ public class DressingTests
         Assert.True(son.transform.position.y > y + 2 && y > At(-20, 0).y + 1);
         Assert.Equal(At(-20, 0).x, son.transform.position.x);
         Assert.Equal("Son_1", head.sprite.name);
+        // Its head extra, one sprite for all sides, leaves the rest of the turn to be done.
+        Assert.Equal("Son_5", World.Get<SpriteRenderer>(son, "Body").sprite.name);
         Assert.True(son.fullAni.GetFloat("Walk") > 2);
 
         Assert.Equal("Mom_0", World.Get<Sprite[]>(mom, "Heads")[0].name);

@@ -500,14 +500,15 @@ public class EconomyTests
         Common.BootGame();
         ShutterDoor door = null;
         switchObject sw = null;
-        Host.Build(() =>
+        Action build = () =>
         {
             door = NewShutter(Near + new Vector3(0, 5, 0));
             door.current = 3;
             Block(door.transform.position);
             sw = NewSwitch(Near, door, null);
             sw.hasToInteract = false;
-        });
+        };
+        Host.Build(build);
         Host.RunFrames(2);
         Common.MoveTo(Near);
         Host.RunFrames(3);
@@ -517,6 +518,11 @@ public class EconomyTests
         Assert.Equal(1, Playing("Error"));
         Host.RunFrames(10);
         Assert.Equal("0001", Frames(door));
+
+        // Entered again, on the spot: it stays hidden and off.
+        Reload(build);
+        Assert.False(sw.gameObject.activeSelf);
+        Assert.False(sw.isOn);
     }
 
     static ObjectHitBehaviour NewProp(Vector3 at, int health)

@@ -94,7 +94,9 @@ public class MenuTests
     [Fact]
     public void J2_NewGame()
     {
-        Common.Boot();
+        // A game played before, with a change not yet saved, that New Game must not keep.
+        Common.BootGame();
+        SaveManager.instance.SetString("RubbleCleared", "true");
         MainMenuScript main = Title();
         MenuScript menu = main.menu;
         Assert.False(main.continueButton.activeSelf);
@@ -144,6 +146,7 @@ public class MenuTests
         Host.RunSeconds(0.2f);
         Assert.EndsWith("NewArea", SceneManager.GetActiveScene().name);
         Assert.False(PlayerPrefs.HasKey("PlayerCoins"));
+        Assert.False(SaveManager.instance.hasString("RubbleCleared"));
         for (int i = 0; i < kept.Length; i += 2)
         {
             Assert.Equal(kept[i + 1], PlayerPrefs.GetString(kept[i]));
@@ -577,6 +580,16 @@ public class MenuTests
         Common.Tap("Pause", 2);
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseScreen().activeSelf);
+
+        // Opened during a dialogue: after Resume the line types again and Interact ends it.
+        UIManager.instance.DisplayCurrentDialogue(new List<CutsceneInfo> { new CutsceneInfo { speakerName = "Mom", dialogue = "Hi." } });
+        Host.RunFrames(2);
+        Callback<GameOverlayActivated_t>.HostRaise(new GameOverlayActivated_t { m_bActive = 1 });
+        Host.RunFrames(2);
+        Click(Menu(PauseScreen()), "Resume");
+        Host.RunSeconds(0.5f);
+        Common.Tap("Interact");
+        Assert.False(UIManager.instance.InCutscene);
     }
 
     [Fact]

@@ -176,7 +176,8 @@ public class WorldTests
     [Fact]
     public void J16_KeysSidesAndEnemies()
     {
-        Door cut = null, side = null, shed = null;
+        Door cut = null, side = null, shed = null, vault = null;
+        ChaseEnemyBehaviour stuck = null;
         Room(() =>
         {
             cut = World.NewDoor("Chained", At(5), "RustyBoltCutters", "Cutters");
@@ -184,6 +185,8 @@ public class WorldTests
             side.locked = side.lockedLeft = true;
             shed = World.NewDoor("Shed", At(0, 30), "", "");
             World.NewEnemy<ChaseEnemyBehaviour>("Enemy", At(0, 30));
+            vault = World.NewDoor("Vault", At(0, -30), "CarKey", "Car Key");
+            stuck = World.NewEnemy<ChaseEnemyBehaviour>("Stuck", At(0, -30));
         });
 
         // A finite key with one use left goes.
@@ -205,6 +208,18 @@ public class WorldTests
         Shown(false, shed.Open);
         Stand(0, 25);
         Shown(true, shed.Open);
+
+        // An enemy held against a locked door, its knife out, forces the lock after 8 s.
+        stuck.enabled = false;
+        World.Get<NavMeshAgent2D>(stuck, "agent").enabled = false;
+        stuck.itemAni.GetComponent<Collider2D>().enabled = true;
+        Stand(4, -30);
+        Host.RunSeconds(6);
+        Assert.True(vault.locked);
+        Host.RunSeconds(2.5f);
+        Assert.False(vault.locked);
+        Assert.Equal("false", Saved("DoorLocked", vault.gameObject));
+        Shown(true, vault.Open);
     }
 
     static GoToNewArea Exit(string name, Vector3 at, Vector3 to)
@@ -283,8 +298,8 @@ public class WorldTests
         {
             statue = Thing<HeadlessStatue>("Statue", At(5));
             World.Add<SpriteRenderer>(statue.gameObject);
-            statue.needsKey = "CocoonKey";
-            statue.displayKeyName = "Cocoon Key";
+            statue.needsKey = "RustyBoltCutters";
+            statue.displayKeyName = "Cutters";
             statue.unlockedSpirte = unlocked;
             statue.ObjectDisappear = World.NewObject("Head", statue.transform);
             carried = Check("BlueKey");
@@ -307,8 +322,10 @@ public class WorldTests
         Shown(true, barrel.Activate);
         Shown(false, barrel.DeActivate);
 
-        Assert.Equal("LOCKED: Cocoon Key", Stand(5));
-        Give("CocoonKey", 2);
+        // As at doors, the needed name holds the item's; an empty slot before it is passed over.
+        Assert.Equal("LOCKED: Cutters", Stand(5));
+        GameController.instance.playerInventory[1] = null;
+        Give("BoltCutters", 2);
         Interact();
         Assert.Equal("empty", Slot(2));
         Shown(false, statue.ObjectDisappear);
@@ -347,8 +364,9 @@ public class WorldTests
         {
             hold = Thing<HoldObjectTrigger>("Rubble", At(5));
             hold.interactDisplay = "Clear";
-            hold.needsKey = "Broom";
-            hold.keyDisplayName = "Old Broom";
+            hold.needsKey = "BoltCutters";
+            hold.keyDisplayName = "Cutters";
+            hold.removeItem = true;
             hold.holdWaitTimeMax = 2;
             hold.particle = "Spark";
             hold.sfx = World.Clip("Sweep", 0.3f);
@@ -360,8 +378,13 @@ public class WorldTests
 
         Stand(5);
         Host.RunFrames(120);
-        Assert.Equal("Clear:\nOld Broom", Prompt());
+        Assert.Equal("Clear:\nCutters", Prompt());
+        // Without the key holding does nothing.
         Host.PressButton("Interact");
+        Host.RunSeconds(0.55f);
+        Assert.Equal(0, UIManager.instance.InteractHoldSlider.value);
+        Assert.Equal(0, Sparks());
+        Give("BoltCutters", 1);
         Host.RunSeconds(0.55f);
         // Half a second in: a particle, the camera kicked off the player, the sound.
         Assert.Equal(1, Sparks());
@@ -377,6 +400,7 @@ public class WorldTests
         Shown(true, hold.objectAppear[0]);
         Shown(false, hold.objectDisappear[0]);
         Assert.Equal("true", Saved("RubbleCleared"));
+        Assert.Equal("empty", Slot(1));
         Reload();
         Shown(false, hold.gameObject, hold.objectDisappear[0]);
     }
@@ -508,6 +532,7 @@ public class WorldTests
             gift.sequenceNoItem = new List<CutsceneInfo> { Line("Mom", "Find the key.") };
             gift.needsItem = "AtticKey";
             gift.removeItem = true;
+            gift.HappenOnce = true;
             gift.interactText = "Talk";
         });
         List<string> fired = Listen("End0", "Start1", "FirstEnd", "LastEnd");
@@ -553,6 +578,8 @@ public class WorldTests
         Interact();
         Assert.Equal("Mom: Find the key.", Said());
         Finish();
+        // Not used up without the item.
+        Shown(true, gift.gameObject);
         Give("AtticKey", 1);
         Interact();
         Assert.Equal("Mom: You found it.", Said());
@@ -636,5 +663,10 @@ public class WorldTests
         Assert.True(PlayerMother.instance.GetComponent<BoxCollider2D>().enabled);
         // Still sliding a little from the last hit.
         Assert.True(Vector3.Distance(At(6), PlayerMother.instance.transform.position) < 0.05f);
+
+        // Deleting the data drops the pending changes too.
+        SaveManager.instance.SetInt("PlayerCoins", 9);
+        SaveManager.instance.DeleteData();
+        Assert.False(SaveManager.instance.hasInt("PlayerCoins"));
     }
 }

@@ -42,10 +42,11 @@ public class Item : MonoBehaviour
 
 	public virtual void ItemDone(Actor user)
 	{
-		// Broken holds the pieces scattered on breaking; a null or empty array skips every effect.
+		// Broken holds the pieces scattered on breaking; a null or empty array, or no pool, skips
+		// every effect.
 		if (broken != null)
         {
-			if (broken.Length > 0)
+			if (broken.Length > 0 && ObjectPooler.sharedInstance != null)
 			{
 				if(ObjectPooler.sharedInstance!= null)
                 {

@@ -213,10 +213,10 @@ public class ItemEvents : MonoBehaviour
 	{
 		SFXManager.instance.PlaySFX(attackSfx, transform);
 		float force = 100;
-		// Uses the rigidbody's own rotation, not the parent's, with half the force of AddForce.
-		Vector3 direction = Quaternion.Euler(new Vector3(0, 0, rb.transform.rotation.eulerAngles.z + 180)) * Vector3.up;
 		if (rb)
 		{
+			// Uses the rigidbody's own rotation, not the parent's, with half the force of AddForce.
+			Vector3 direction = Quaternion.Euler(new Vector3(0, 0, rb.transform.rotation.eulerAngles.z + 180)) * Vector3.up;
 			rb.AddForce(new Vector2(direction.x * force, direction.y * force));
 		}
 	}

@@ -79,9 +79,9 @@ public class ObjectFader : MonoBehaviour
 
             for (int i = 0; i < ObjectsToFade.Length; i++)
             {
-                // Fading forces every sprite active each frame, even one a PlayerView exit just
-                // disabled.
-                if(ObjectsToFade[i] != null)
+                // Fading shows every sprite, except where the view shows and hides them: one that a
+                // PlayerView exit just hid fades on unseen.
+                if(ObjectsToFade[i] != null && !DisableObjectsOutsideOfView)
                     ObjectsToFade[i].gameObject.SetActive(true);
 
                 if (ObjectsToFade[i] != null)

@@ -399,7 +399,7 @@ public class PlayerMother : Human
     public void Pause()
     {
 
-        pauseTimer += Time.unscaledTime;
+        pauseTimer += Time.unscaledDeltaTime;
 
         //If we release the pause button
         if (InputManager.GetButtonUp("Pause", PlayerID.One) && pauseTimer >= 0.2f && !isUsingItem && !UIManager.instance.StorageBoxUIHolder.activeInHierarchy)

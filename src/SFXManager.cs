@@ -226,8 +226,8 @@ public class SFXManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// The noPitch flag is never read; this overload leaves the pitch from the source's last use
-    /// and sets a priority of 3.
+    /// The noPitch flag is never read; this overload plays at normal pitch and sets a priority
+    /// of 3.
     /// </summary>
     public void PlaySFX(AudioClip clip, Transform point,bool noPitch)
     {
@@ -236,6 +236,7 @@ public class SFXManager : MonoBehaviour
             if (!sfxSources[i].isPlaying)
             {
                 sfxSources[i].transform.position = point.position;
+                sfxSources[i].pitch = 1;
                 sfxSources[i].clip = clip;
                 sfxSources[i].priority = 3;
                 sfxSources[i].Play();

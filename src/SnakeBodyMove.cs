@@ -47,7 +47,7 @@ public class SnakeBodyMove : ChaseEnemyBehaviour
 		}
 
 		target = wanderPoints[currentWanderPoint].position;
-		wanderWaitMax = Random.Range(waitMax, waitMax);
+		wanderWaitMax = Random.Range(waitMin, waitMax);
 	}
 
 	// Behaviours
@@ -64,7 +64,7 @@ public class SnakeBodyMove : ChaseEnemyBehaviour
 			if (wanderWait >= wanderWaitMax)
 			{
 				wanderWait = 0f;
-				wanderWaitMax = Random.Range(waitMax, waitMax);
+				wanderWaitMax = Random.Range(waitMin, waitMax);
 				if (IsWanderRandom)
 				{
 					currentWanderPoint = Random.Range(0, wanderPoints.Count);

@@ -11,11 +11,15 @@ public class SteamScript : MonoBehaviour
 
 	private void Awake()
 	{
-		// Only the first instance is kept as the shared reference, but every copy still survives
-		// scene loads.
+		// Only the first instance is kept; the copy that a scene brings again destroys itself.
 		if (instance == null)
 		{
 			instance = this;
+		}
+		else if (instance != this)
+		{
+			Destroy(gameObject);
+			return;
 		}
 
 		DontDestroyOnLoad(this.gameObject);
@@ -23,12 +27,12 @@ public class SteamScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The overlay callback is only registered when Steam has initialised; otherwise overlay
-	/// pausing never happens.
+	/// The overlay callback is only registered when Steam has initialised, and by the kept
+	/// instance; otherwise overlay pausing never happens.
 	/// </summary>
 	void OnEnable()
 	{
-		if (SteamManager.Initialized)
+		if (SteamManager.Initialized && instance == this)
 			m_GameOverlayActivated = Callback<GameOverlayActivated_t>.Create(OnGameOverlayActivated);
 	}
 

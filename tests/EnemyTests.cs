@@ -295,6 +295,7 @@ public class EnemyTests
         {
             snake = World.NewEnemy<SnakeBodyMove>("Snake", new Vector3(0, -6, 0), new Vector3(-8, -6, 0), new Vector3(8, -6, 0));
             snake.IsWanderRandom = false;
+            snake.waitMin = 3;
             snake.light = World.NewObject("Light", snake.transform, snake.transform.position);
             snake.parts.Add(snake.transform);
             for (int i = 1; i <= 2; i++)

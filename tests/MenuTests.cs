@@ -488,7 +488,7 @@ public class MenuTests
         Game();
         UIManager hud = UIManager.instance;
         CanvasGroup[] shown = { World.Get<CanvasGroup>(hud, "Health"), hud.Coins, World.Get<CanvasGroup>(hud, "inventoryPosition") };
-        Common.Tap("Pause", 2);
+        Common.Tap("Pause", 15);
         Assert.Equal(0, Time.timeScale);
         Assert.True(PauseScreen().activeSelf);
         foreach (CanvasGroup group in shown)
@@ -539,7 +539,7 @@ public class MenuTests
         Assert.Equal(0.25f, Time.timeScale);
         Time.timeScale = 1;
 
-        Common.Tap("Pause", 2);
+        Common.Tap("Pause", 15);
         Click(Menu(PauseScreen()), "Resume");
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseScreen().activeSelf);

@@ -48,13 +48,10 @@ public class Item : MonoBehaviour
         {
 			if (broken.Length > 0 && ObjectPooler.sharedInstance != null)
 			{
-				if(ObjectPooler.sharedInstance!= null)
-                {
-					//Play an effect.
-					GameObject a = ObjectPooler.sharedInstance.GetPooledObject("Break");
-					a.transform.position = user.transform.position;
-					a.SetActive(true);
-				}
+				//Play an effect.
+				GameObject a = ObjectPooler.sharedInstance.GetPooledObject("Break");
+				a.transform.position = user.transform.position;
+				a.SetActive(true);
 
 				foreach (Sprite b in broken)
 				{

@@ -301,10 +301,11 @@ public class DressingTests
             Host.RegisterAssets("SpriteSheets/Mom", Resources.LoadAll("SpriteSheets/Mom")[..12]);
         });
         SpriteRenderer head = World.Get<SpriteRenderer>(son, "Head");
+        System.IO.TextWriter stderr = System.Console.Error;
         System.IO.StringWriter log = new System.IO.StringWriter();
         System.Console.SetError(log);
         Host.RunSeconds(1);
-        System.Console.SetError(new System.IO.StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+        System.Console.SetError(stderr);
         Assert.DoesNotContain("Error:", log.ToString());
         Assert.Equal(At(-20, 0), son.transform.position);
         Assert.Equal("Son_0", head.sprite.name);

@@ -17,8 +17,7 @@ public class HellBullet : Actor
         chargeTimer = 1.0f;
         // Replaces the referenced item with a fresh copy of the Resources asset of the same name,
         // so Initialize doesn't change the shared asset.
-        Item newItem = Instantiate(Resources.Load<Item>(equippedItem.itemName));
-        equippedItem = newItem;
+        equippedItem = Instantiate(Resources.Load<Item>(equippedItem.itemName));
         equippedItem.Initialize();
     }
 

@@ -6,8 +6,7 @@ public class KillerEnemyBehaviour : ChaseEnemyBehaviour
 	private void Start()
 	{
 		// Fresh copy of the knife asset, so Initialize doesn't alter the shared resource.
-		Item newItem = Instantiate(Resources.Load<Item>("KnifeBloody"));
-		equippedItem = newItem;
+		equippedItem = Instantiate(Resources.Load<Item>("KnifeBloody"));
 		equippedItem.Initialize();
 
 		itemSpriteRenderer.sprite = equippedItem.sprite;

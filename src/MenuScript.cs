@@ -39,9 +39,9 @@ public class MenuScript : MonoBehaviour
     {
         // GetString returns empty when no scheme is stored, so the input manager's default scheme
         // is kept.
-        if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType").ToString()))
+        if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType")))
         {
-            InputManager.SetControlScheme(PlayerPrefs.GetString("ControlType").ToString(), PlayerID.One);
+            InputManager.SetControlScheme(PlayerPrefs.GetString("ControlType"), PlayerID.One);
         }
     }
 
@@ -50,7 +50,7 @@ public class MenuScript : MonoBehaviour
         if (selectorButton.Length > 0)
         {
             int spriteString = 0;
-            if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType").ToString()))
+            if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType")))
             {
                 // ControlTypeInt indexes buttonSprites, so it must stay below that array's length.
                 // It stays 0 when no scheme is stored.

@@ -16,7 +16,7 @@ public class MimicEnemyBehaviour : ChaseEnemyBehaviour
     {
         rot = 0;
         // Initializes a fresh clone of the KnifeBloody asset, not the loaded asset itself.
-        equippedItem = Instantiate(Resources.Load<Item>("KnifeBloody")) as Item;
+        equippedItem = Instantiate(Resources.Load<Item>("KnifeBloody"));
         equippedItem.Initialize();
         SetupEnemyTurnOff();
     }

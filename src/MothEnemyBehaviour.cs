@@ -29,7 +29,7 @@ public class MothEnemyBehaviour : ChaseEnemyBehaviour
 
     public override void Setup()
     {
-        equippedItem = Instantiate(Resources.Load<Item>("KnifeBloody")) as Item;
+        equippedItem = Instantiate(Resources.Load<Item>("KnifeBloody"));
         equippedItem.Initialize();
         chargeTimer = 1;
         wanderPoints = new List<Transform>();

@@ -21,7 +21,7 @@ public class Options : MonoBehaviour
         SetSliders();
         // The scheme name key only gates the restore; the index is read from ControlTypeInt, so
         // both keys must be written together.
-        if(!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType").ToString()))
+        if(!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType")))
         {
             controlType = PlayerPrefs.GetInt("ControlTypeInt");
             // A saved index past the end of controllerOptions would throw here.

@@ -125,14 +125,13 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public void SetString(string name, string value)
     {
-        string key = name;
-        if (TempStrings.ContainsKey(key))
+        if (TempStrings.ContainsKey(name))
         {
-            TempStrings[key] = value;
+            TempStrings[name] = value;
         }
         else
         {
-            TempStrings.Add(key, value);
+            TempStrings.Add(name, value);
         }
     }
 
@@ -297,14 +296,13 @@ public class SaveManager : MonoBehaviour
 
     public void SetFloat(string name, float value)
     {
-        string key = name;
-        if (TempFloats.ContainsKey(key))
+        if (TempFloats.ContainsKey(name))
         {
-            TempFloats[key] = value;
+            TempFloats[name] = value;
         }
         else
         {
-            TempFloats.Add(key, value);
+            TempFloats.Add(name, value);
         }
     }
 

@@ -281,7 +281,7 @@ public class UIManager : MonoBehaviour
 
         // A saved preference is used only if no known scheme is active; "Keyboard" or
         // "Xbox"/"XboxMac" below overrides it.
-        if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType").ToString()))
+        if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType")))
         {
             newControlType = PlayerPrefs.GetInt("ControlTypeInt");
         }
@@ -873,8 +873,7 @@ public class UIManager : MonoBehaviour
         {
             dialogueEnd.gameObject.SetActive(false);
             dialogueSkip.gameObject.SetActive(true);
-            // The cast to string implies triggerAtStart is another type that converts to string.
-            if (!string.IsNullOrEmpty((string)cutscene[currentSequence].triggerAtStart))
+            if (!string.IsNullOrEmpty(cutscene[currentSequence].triggerAtStart))
             {
                 RefreshManager.TriggerEvent(cutscene[currentSequence].triggerAtStart);
             }
@@ -951,7 +950,7 @@ public class UIManager : MonoBehaviour
             {
                 if (dialogueEnd.activeInHierarchy)
                 {
-                    if (!string.IsNullOrEmpty((string)cutscene[currentSequence].triggerAtEnd))
+                    if (!string.IsNullOrEmpty(cutscene[currentSequence].triggerAtEnd))
                     {
                         RefreshManager.TriggerEvent(cutscene[currentSequence].triggerAtEnd);
                     }
@@ -1000,7 +999,7 @@ public class UIManager : MonoBehaviour
                 currentSequence = cutscene.Count - 1;
 
 
-                if (!string.IsNullOrEmpty((string)cutscene[currentSequence].triggerAtEnd))
+                if (!string.IsNullOrEmpty(cutscene[currentSequence].triggerAtEnd))
                 {
                     RefreshManager.TriggerEvent(cutscene[currentSequence].triggerAtEnd);
                 }

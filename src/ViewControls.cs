@@ -11,7 +11,7 @@ public class ViewControls : MonoBehaviour {
 	// Each time the screen opens, so a scheme changed in Options shows.
 	void OnEnable () {
 		// A missing key gives an empty string, which falls through to category 2.
-		string controlType = PlayerPrefs.GetString("ControlType").ToString();
+		string controlType = PlayerPrefs.GetString("ControlType");
 		
 		if (controlType.Contains("Keyboard"))
 		{

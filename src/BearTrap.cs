@@ -9,7 +9,7 @@ public class BearTrap : ItemTrap
         animationName = string.Empty;
         // One placement only, since ItemTrap.UseItem spends one durability per trap placed.
         maxDurability = 1;
-        currentDurability = 1;
+        currentDurability = maxDurability;
         damage = 50;
         knockBack = 0;
     }

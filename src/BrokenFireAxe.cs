@@ -7,7 +7,7 @@ public class BrokenFireAxe : ItemMelee
         displayName = "Old Axe";
         animationName = "Swing";
         maxDurability = 15;
-        currentDurability = 15;
+        currentDurability = maxDurability;
         // Same durability and knockback as FireAxe, but half of its damage.
         damage = 15;
         knockBack = 15;

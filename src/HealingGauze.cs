@@ -7,7 +7,7 @@ public class HealingGauze : ItemHeal
         displayName = "Healing Gauze";
         animationName = "Heal";
         maxDurability = 1;
-        currentDurability = 1;
+        currentDurability = maxDurability;
         // ItemEvents.Heal restores this much health, so damage serves as heal amount.
         damage = 50;
         knockBack = 15;

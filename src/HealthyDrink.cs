@@ -7,7 +7,7 @@ public class HealthyDrink : ItemHeal
         displayName = "Healthy Drink";
         animationName = "Heal";
         maxDurability = 1;
-        currentDurability = 1;
+        currentDurability = maxDurability;
         // Heal amount read by ItemEvents.Heal; durability 1 allows one heal.
         damage = 25;
         knockBack = 15;

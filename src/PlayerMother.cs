@@ -171,7 +171,7 @@ public class PlayerMother : Human
                 // so the sprint starts at full run speed.
                 if (speed <= walkSpeed)
                 {
-                    speed = 15f;
+                    speed = maxSpeed;
                 }
 
                 if (speed >= runSpeed)

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 public class EventManager : MonoBehaviour {
 
 	
-	private Dictionary<string, UnityEvent> refreshDictionary;
+	private Dictionary<string, UnityEvent> eventDictionary;
 
 	private static EventManager eventManager;
 
@@ -16,7 +16,7 @@ public class EventManager : MonoBehaviour {
 	{
 		get
 		{
-			// Found lazily on first use; Init runs once since refreshDictionary is created only
+			// Found lazily on first use; Init runs once since eventDictionary is created only
 			// once.
 			if (!eventManager)
 			{
@@ -38,9 +38,9 @@ public class EventManager : MonoBehaviour {
 
 	public void Init()
 	{
-        if (refreshDictionary == null)
+        if (eventDictionary == null)
 		{
-			refreshDictionary = new Dictionary<string, UnityEvent>();
+			eventDictionary = new Dictionary<string, UnityEvent>();
 			DontDestroyOnLoad(this);
 		}
 	}
@@ -48,7 +48,7 @@ public class EventManager : MonoBehaviour {
 	public static void StartListening (string name, UnityAction listener)
 	{
 		UnityEvent thisEvent = null;
-		if (instance.refreshDictionary.TryGetValue (name, out thisEvent))
+		if (instance.eventDictionary.TryGetValue (name, out thisEvent))
 		{
 			thisEvent.AddListener (listener);
 		} 
@@ -56,7 +56,7 @@ public class EventManager : MonoBehaviour {
 		{
 			thisEvent = new UnityEvent ();
 			thisEvent.AddListener (listener);
-			instance.refreshDictionary.Add (name, thisEvent);
+			instance.eventDictionary.Add (name, thisEvent);
 		}
 	}
 
@@ -65,7 +65,7 @@ public class EventManager : MonoBehaviour {
 		// Avoids the lookup and its error log during teardown when no manager was ever found.
 		if (eventManager == null) return;
 		UnityEvent thisEvent = null;
-		if (instance.refreshDictionary.TryGetValue (name, out thisEvent))
+		if (instance.eventDictionary.TryGetValue (name, out thisEvent))
 		{
 			thisEvent.RemoveListener (listener);
 		}
@@ -74,7 +74,7 @@ public class EventManager : MonoBehaviour {
 	public static void TriggerEvent (string name)
 	{
 		UnityEvent thisEvent = null;
-		if (instance.refreshDictionary.TryGetValue (name, out thisEvent)) //if event name exists in the refreshDictionary it will invoke
+		if (instance.eventDictionary.TryGetValue (name, out thisEvent)) //if event name exists in the eventDictionary it will invoke
 		{
 			thisEvent.Invoke();
 		}

@@ -72,11 +72,11 @@ public class HitBehaviour : MonoBehaviour
                 
                 hit = true;
                 
-                ItemEvents item = collision.GetComponent<ItemEvents>();
+                ItemEvents itemEvents = collision.GetComponent<ItemEvents>();
                 
                 // Charge is the attacker's charge time held between 1 and critDam; enemies may
                 // roll over it with a fixed crit of 3.
-                float Charge = Mathf.Clamp(item.actor.chargeTimer, 1f, GameController.instance.critDam);
+                float Charge = Mathf.Clamp(itemEvents.actor.chargeTimer, 1f, GameController.instance.critDam);
                 
                 if(!isPlayer)
                 {
@@ -87,17 +87,17 @@ public class HitBehaviour : MonoBehaviour
                 }
                 // Charge is cut to an int before the multiply, so a charge of 2.9 deals double
                 // damage, not 2.9 times; damage 4 at charge 2.9 gives 8.
-                int damage = Mathf.RoundToInt(item.actor.equippedItem.damage * (int)Charge);
+                int damage = Mathf.RoundToInt(itemEvents.actor.equippedItem.damage * (int)Charge);
                 
                 if(!isPlayer)
                 {
                     if (Charge > 1)
                     {
-                        UIManager.instance.SpawnDamagerNumber(damage, transform, true);
+                        UIManager.instance.SpawnDamageNumber(damage, transform, true);
                     }
                     else
                     {
-                        UIManager.instance.SpawnDamagerNumber(damage, transform, false);
+                        UIManager.instance.SpawnDamageNumber(damage, transform, false);
                     }
                 }
                 else
@@ -131,12 +131,12 @@ public class HitBehaviour : MonoBehaviour
 
                 health -= damage;
 
-                item.actor.equippedItem.currentDurability--;
+                itemEvents.actor.equippedItem.currentDurability--;
                 // The warning fires only when durability lands exactly on 1, so once per weapon
                 // unless durability is reset.
-                if(item.actor.equippedItem.currentDurability == 1)
+                if(itemEvents.actor.equippedItem.currentDurability == 1)
                 {
-                    UIManager.instance.weaponWarning(item.actor.equippedItem.displayName);
+                    UIManager.instance.weaponWarning(itemEvents.actor.equippedItem.displayName);
                 }
 
                 if(CanKnockDown && !isKnockedDown)
@@ -155,7 +155,7 @@ public class HitBehaviour : MonoBehaviour
                     Debug.Log("CHARGE: " + currentKnockDownBuildUp);
                 }
 
-                int knockBack = item.actor.equippedItem.knockBack;
+                int knockBack = itemEvents.actor.equippedItem.knockBack;
 
                 // Knockback uses the same truncated charge as damage.
                 knockBack = knockBack * (int)Charge;
@@ -166,28 +166,28 @@ public class HitBehaviour : MonoBehaviour
 
                 // Enemies hit by a weapon with zero knockback do not move at all; the player still
                 // gets at least 125.
-                if(item.actor.equippedItem.knockBack == 0 && !isPlayer)
+                if(itemEvents.actor.equippedItem.knockBack == 0 && !isPlayer)
                 {
                     force = 0;
                 }
 
-                GameObject p = ObjectPooler.sharedInstance.GetPooledObject(particleTag);
+                GameObject fx = ObjectPooler.sharedInstance.GetPooledObject(particleTag);
 
-                p.transform.position = transform.position;
-                p.transform.localScale = Vector3.one;
-                p.gameObject.SetActive(true);
+                fx.transform.position = transform.position;
+                fx.transform.localScale = Vector3.one;
+                fx.gameObject.SetActive(true);
 
                 Vector3 knockedDir;
 
-                if(item.actor.itemHolder != null)
+                if(itemEvents.actor.itemHolder != null)
                 {
                     // The item holder's facing turned by 180 degrees gives the push direction away
                     // from the attacker.
-                    knockedDir = Quaternion.Euler(0, 0, item.actor.itemHolder.transform.rotation.eulerAngles.z - 180) * Vector3.up;
+                    knockedDir = Quaternion.Euler(0, 0, itemEvents.actor.itemHolder.transform.rotation.eulerAngles.z - 180) * Vector3.up;
                 }
                 else
                 {
-                    knockedDir = Quaternion.Euler(0, 0, item.actor.transform.rotation.eulerAngles.z - 180) * Vector3.up;
+                    knockedDir = Quaternion.Euler(0, 0, itemEvents.actor.transform.rotation.eulerAngles.z - 180) * Vector3.up;
                 }
 
                 if(rb)
@@ -199,14 +199,14 @@ public class HitBehaviour : MonoBehaviour
                 float actorForce = Mathf.Clamp(knockBack * 20, 250f, 350f);
 
                 // Recoil applies once until the actor clears its knockedBack flag.
-                if (!item.actor.knockedBack)
+                if (!itemEvents.actor.knockedBack)
                 {
-                    if (item.actor.rb)
+                    if (itemEvents.actor.rb)
                     {
-                        item.actor.rb.AddForce(new Vector2(knockedDir.x * -actorForce, knockedDir.y * -actorForce));
+                        itemEvents.actor.rb.AddForce(new Vector2(knockedDir.x * -actorForce, knockedDir.y * -actorForce));
                     }
                     
-                    item.actor.actorKnockedBack();
+                    itemEvents.actor.actorKnockedBack();
                 }
 
                 // Tilt and fall sides come from which side the hitter is on, so the target leans
@@ -352,9 +352,9 @@ public class HitBehaviour : MonoBehaviour
     /// </summary>
     public virtual void Death()
     {
-        GameObject p = ObjectPooler.sharedInstance.GetPooledObject(particleTag + "Large");
-        p.transform.position = transform.position;
-        p.gameObject.SetActive(true);
+        GameObject fx = ObjectPooler.sharedInstance.GetPooledObject(particleTag + "Large");
+        fx.transform.position = transform.position;
+        fx.gameObject.SetActive(true);
 
         if(!explodeDeath)
         {
@@ -510,20 +510,20 @@ public class HitBehaviour : MonoBehaviour
 
             
 
-            foreach(SpriteRenderer spots in HitSpots)
+            foreach(SpriteRenderer spot in HitSpots)
             {
-                spots.color = hitColor;
+                spot.color = hitColor;
                 
                 if(!isKnockedDown)
                 {
-                    spots.transform.rotation = Quaternion.Euler(HitRotate);
+                    spot.transform.rotation = Quaternion.Euler(HitRotate);
                 }
 
                 // The end check sits in the loop, so with an empty HitSpots array hit is never
                 // cleared and the target stays unhittable.
                 if(hitTimer >= 1)
                 {
-                    spots.color = Color.white;
+                    spot.color = Color.white;
                     
                     hit = false;
                     hitTimer = 0f;     
@@ -640,9 +640,9 @@ public class HitBehaviour : MonoBehaviour
 
         isKnockedDown = false;
 
-        foreach(SpriteRenderer spots in HitSpots)
+        foreach(SpriteRenderer spot in HitSpots)
         {
-            spots.color = Color.white;
+            spot.color = Color.white;
         }
         
         // A worm head that was knocked off returns with a sound and burst when the body stands.
@@ -650,9 +650,9 @@ public class HitBehaviour : MonoBehaviour
         {
             SFXManager.instance.PlaySFX(hitKnockDownsfx, transform, true);
 
-            GameObject p = ObjectPooler.sharedInstance.GetPooledObject(particleTag + "Large");                       
-            p.transform.position = wormHead.transform.position;
-            p.gameObject.SetActive(true);
+            GameObject fx = ObjectPooler.sharedInstance.GetPooledObject(particleTag + "Large");                       
+            fx.transform.position = wormHead.transform.position;
+            fx.gameObject.SetActive(true);
             wormHead.SetActive(true);
         }
         

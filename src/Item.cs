@@ -49,17 +49,17 @@ public class Item : MonoBehaviour
 			if (broken.Length > 0 && ObjectPooler.sharedInstance != null)
 			{
 				//Play an effect.
-				GameObject a = ObjectPooler.sharedInstance.GetPooledObject("Break");
-				a.transform.position = user.transform.position;
-				a.SetActive(true);
+				GameObject fx = ObjectPooler.sharedInstance.GetPooledObject("Break");
+				fx.transform.position = user.transform.position;
+				fx.SetActive(true);
 
-				foreach (Sprite b in broken)
+				foreach (Sprite piece in broken)
 				{
 					// One pooled BrokenItem per sprite, placed at the user and marked not
 					// bleeding.
 					GameObject brokenWeapon = ObjectPooler.sharedInstance.GetPooledObject("BrokenItem");
 					brokenWeapon.GetComponent<BrokenItem>().isBleeding = false;
-					brokenWeapon.GetComponent<SpriteRenderer>().sprite = b;
+					brokenWeapon.GetComponent<SpriteRenderer>().sprite = piece;
 					brokenWeapon.transform.position = user.transform.position;
 					brokenWeapon.gameObject.SetActive(true);
 				}

@@ -7,10 +7,10 @@ public class ItemTrap : Item
         base.UseItem(user);
 		// Places a pooled trap at the user's position and ends the use at once, spending one
 		// durability.
-		GameObject a = ObjectPooler.sharedInstance.GetPooledObject("Trap");
-		a.transform.position = user.transform.position;
-		a.SetActive(true);
-		a.GetComponent<TrapPlaced>().AddNewTrap();
+		GameObject trap = ObjectPooler.sharedInstance.GetPooledObject("Trap");
+		trap.transform.position = user.transform.position;
+		trap.SetActive(true);
+		trap.GetComponent<TrapPlaced>().AddNewTrap();
 		user.isUsingItem = false;
 		user.chargeTimer = 1;
 		currentDurability--;
@@ -31,9 +31,9 @@ public class ItemTrap : Item
 		if (ObjectPooler.sharedInstance != null)
 		{
 			// Only the break effect plays, with no broken pieces and no message.
-			GameObject brokenWeapon = ObjectPooler.sharedInstance.GetPooledObject("Break");
-			brokenWeapon.transform.position = user.transform.position;
-			brokenWeapon.SetActive(true);
+			GameObject fx = ObjectPooler.sharedInstance.GetPooledObject("Break");
+			fx.transform.position = user.transform.position;
+			fx.SetActive(true);
 		}
 	}
 }

@@ -49,17 +49,17 @@ public class MenuScript : MonoBehaviour
     {
         if (selectorButton.Length > 0)
         {
-            int spriteString = 0;
+            int spriteIndex = 0;
             if (!string.IsNullOrEmpty(PlayerPrefs.GetString("ControlType")))
             {
                 // ControlTypeInt indexes buttonSprites, so it must stay below that array's length.
                 // It stays 0 when no scheme is stored.
-                spriteString = PlayerPrefs.GetInt("ControlTypeInt");
+                spriteIndex = PlayerPrefs.GetInt("ControlTypeInt");
             }
             
             foreach (Image image in selectorButton)
             {
-                image.sprite = buttonSprites[spriteString];
+                image.sprite = buttonSprites[spriteIndex];
             }
         }
     }

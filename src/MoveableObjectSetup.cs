@@ -4,15 +4,15 @@ using Luminosity.IO;
 public class MoveableObjectSetup : MonoBehaviour
 {
     public ObjectTurnOff objTurnOff;
-    Vector3 currentPosition;
+    Vector3 offset;
 
     void Start()
     {
         // Attaches a pooled ObjectTurnOnOff helper to this object.
-        GameObject interactUI = ObjectPooler.sharedInstance.GetPooledObject("ObjectTurnOnOff");
-        interactUI.GetComponent<ObjectTurnOff>().obj = this.gameObject;
-        interactUI.gameObject.SetActive(true);
-        objTurnOff = interactUI.GetComponent<ObjectTurnOff>();
+        GameObject turnOffHelper = ObjectPooler.sharedInstance.GetPooledObject("ObjectTurnOnOff");
+        turnOffHelper.GetComponent<ObjectTurnOff>().obj = this.gameObject;
+        turnOffHelper.gameObject.SetActive(true);
+        objTurnOff = turnOffHelper.GetComponent<ObjectTurnOff>();
     }
 
     private void OnTriggerStay2D(Collider2D collision)
@@ -33,7 +33,7 @@ public class MoveableObjectSetup : MonoBehaviour
                 // Keeps the offset recorded in the last idle frame. Example: object at (5, 2) and
                 // player at (3, 2) give offset (2, 0). If the player moves to (4, 2), the object
                 // goes to (6, 2).
-                this.transform.position = currentPosition + PlayerMother.instance.transform.position;
+                this.transform.position = offset + PlayerMother.instance.transform.position;
             }
             //STOP
             else if (InputManager.GetButton("Interact", PlayerID.One) == false && PlayerMother.instance.pullObject == this.gameObject)
@@ -42,7 +42,7 @@ public class MoveableObjectSetup : MonoBehaviour
             }
             else if (InputManager.GetButton("Interact", PlayerID.One) == false && PlayerMother.instance.pullObject == null)
             {
-                currentPosition = transform.position - PlayerMother.instance.transform.position;
+                offset = transform.position - PlayerMother.instance.transform.position;
 
                 UIManager.instance.UpdateInteractUI(this.transform, "Grab");
             }

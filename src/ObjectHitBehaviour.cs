@@ -77,7 +77,7 @@ public class ObjectHitBehaviour : HitBehaviour
             StopCoroutine("HitLoop");
             health -= 20;
             collision.GetComponent<HellBullet>().DestroyBullet();
-            UIManager.instance.SpawnDamagerNumber(20, transform, false);
+            UIManager.instance.SpawnDamageNumber(20, transform, false);
             hit = true;
             if (health <= (maxHealth * .5f))
             {
@@ -118,28 +118,28 @@ public class ObjectHitBehaviour : HitBehaviour
                 StopCoroutine("HitLoop");
                 SFXManager.instance.PlaySFX(hitsfx, transform, true);
                 hit = true;
-                ItemEvents items = collision.GetComponent<ItemEvents>();
+                ItemEvents itemEvents = collision.GetComponent<ItemEvents>();
                 // Charge multiplier is the charge timer cast to int and clamped to 1..critDam;
                 // e.g. a timer of 2.7 with critDam 3 gives 2, doubling damage.
-                int chargrAmount = (int)Mathf.Clamp(items.actor.chargeTimer, 1, GameController.instance.critDam);
-                int damage = Mathf.RoundToInt(items.actor.equippedItem.damage * chargrAmount);
+                int chargeAmount = (int)Mathf.Clamp(itemEvents.actor.chargeTimer, 1, GameController.instance.critDam);
+                int damage = Mathf.RoundToInt(itemEvents.actor.equippedItem.damage * chargeAmount);
                 health -= damage;
                 // Each hit costs the equipped weapon one durability; the warning fires only on the
                 // hit that leaves exactly 1.
-                items.actor.equippedItem.currentDurability -= 1;
-                if(items.actor.equippedItem.currentDurability == 1)
+                itemEvents.actor.equippedItem.currentDurability -= 1;
+                if(itemEvents.actor.equippedItem.currentDurability == 1)
                 {
-                    UIManager.instance.weaponWarning(items.actor.equippedItem.displayName);
+                    UIManager.instance.weaponWarning(itemEvents.actor.equippedItem.displayName);
                 }
                 // A multiplier above 1 marks the damage number as a critical.
-                if(chargrAmount > 1)
+                if(chargeAmount > 1)
                 {
-                    UIManager.instance.SpawnDamagerNumber(damage, transform, true);
+                    UIManager.instance.SpawnDamageNumber(damage, transform, true);
 
                 }
                 else
                 {
-                    UIManager.instance.SpawnDamagerNumber(damage, transform, false);
+                    UIManager.instance.SpawnDamageNumber(damage, transform, false);
 
                 }
                 if (health <= (maxHealth * .5f))
@@ -156,7 +156,7 @@ public class ObjectHitBehaviour : HitBehaviour
                     HitRotate = new Vector3(0, 0, Random.Range(-20, -23));
                     HitFall = new Vector3(0, 0, -90 - Random.Range(0f, 5f));
                 }
-                int knockback = items.actor.equippedItem.knockBack * chargrAmount;
+                int knockback = itemEvents.actor.equippedItem.knockBack * chargeAmount;
 
 
                 // Knockback scaled by the bonus is kept within 125..375, e.g. knockBack 50 times 2
@@ -167,15 +167,15 @@ public class ObjectHitBehaviour : HitBehaviour
                 fx.transform.localScale = Vector3.one;
                 fx.gameObject.SetActive(true);
                 Debug.Log(power);
-                if (items.actor != null && items.actor.itemHolder != null)
+                if (itemEvents.actor != null && itemEvents.actor.itemHolder != null)
                 {
                     // The push direction is the item holder's facing turned 180 degrees, applied
                     // to this body; the wielder gets an opposite recoil clamped to 150..200.
-                    Vector3 dir = Quaternion.Euler(new Vector3(0, 0, items.actor.itemHolder.transform.rotation.eulerAngles.z - 180)) * Vector3.up;
+                    Vector3 dir = Quaternion.Euler(new Vector3(0, 0, itemEvents.actor.itemHolder.transform.rotation.eulerAngles.z - 180)) * Vector3.up;
                     rb.AddForce(new Vector2(dir.x * power, dir.y * power));
 
                     float backForce = Mathf.Clamp(knockback * 20f, 150, 200);
-                    items.actor.rb.AddForce(new Vector2(dir.x * -backForce, dir.y * -backForce));
+                    itemEvents.actor.rb.AddForce(new Vector2(dir.x * -backForce, dir.y * -backForce));
                 }
                 
                 if(!isPlayer)

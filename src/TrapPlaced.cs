@@ -29,14 +29,13 @@ public class TrapPlaced : MonoBehaviour {
         // The shared counter is bumped first so each new trap gets the next number, e.g. the third
         // trap saves Trap_X3.
         GameController.instance.trapsPlaced += 1;
-        int trapNo = GameController.instance.trapsPlaced;
-        trapNum = trapNo;
+        trapNum = GameController.instance.trapsPlaced;
         
-        SaveManager.instance.SetInt("TrapsPlaced", trapNo);
-        SaveManager.instance.SetFloat("Trap_X" + trapNo, transform.position.x);
-        SaveManager.instance.SetFloat("Trap_Y" + trapNo, transform.position.y);
+        SaveManager.instance.SetInt("TrapsPlaced", trapNum);
+        SaveManager.instance.SetFloat("Trap_X" + trapNum, transform.position.x);
+        SaveManager.instance.SetFloat("Trap_Y" + trapNum, transform.position.y);
 
-        Debug.Log("Trap Placed: " + trapNo + " ~ " + transform.position);
+        Debug.Log("Trap Placed: " + trapNum + " ~ " + transform.position);
         
     }
 

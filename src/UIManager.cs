@@ -212,7 +212,7 @@ public class UIManager : MonoBehaviour
         itemPopUp.gameObject.SetActive(true);
     }
 
-    public void SpawnDamagerNumber(int dam, Transform pos, bool isCrit)
+    public void SpawnDamageNumber(int dam, Transform pos, bool isCrit)
     {
         GameObject hitMarker = ObjectPooler.sharedInstance.GetPooledObject("DamNum");
 
@@ -251,19 +251,19 @@ public class UIManager : MonoBehaviour
         playerDamage.gameObject.SetActive(true);
     }
 
-    public void SpawnPlayerHealNumber(int dam, Transform pos)
+    public void SpawnPlayerHealNumber(int amount, Transform pos)
     {
-        GameObject playerDamage = ObjectPooler.sharedInstance.GetPooledObject("DamNum");
+        GameObject playerHeal = ObjectPooler.sharedInstance.GetPooledObject("DamNum");
 
-        playerDamage.GetComponent<DamNumber>().text.text = "+" + dam.ToString();
-        playerDamage.GetComponent<DamNumber>().text.color = Color.green;
+        playerHeal.GetComponent<DamNumber>().text.text = "+" + amount.ToString();
+        playerHeal.GetComponent<DamNumber>().text.color = Color.green;
         
-        playerDamage.GetComponent<DamNumber>().isCrit = false;
+        playerHeal.GetComponent<DamNumber>().isCrit = false;
 
-        playerDamage.transform.position = Camera.main.WorldToScreenPoint(pos.position);
-        playerDamage.transform.parent = screenSpaceCanvas.transform;
+        playerHeal.transform.position = Camera.main.WorldToScreenPoint(pos.position);
+        playerHeal.transform.parent = screenSpaceCanvas.transform;
 
-        playerDamage.gameObject.SetActive(true);
+        playerHeal.gameObject.SetActive(true);
     }
 
     public void ChangeTimeScale(float newTimeScale)

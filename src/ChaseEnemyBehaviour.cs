@@ -76,8 +76,8 @@ public class ChaseEnemyBehaviour : Human
     public virtual void Setup()
     {
         agent.speed = speed;
-        // Initial target is the player's position at startup; each state overwrites it on its
-        // first frame.
+        // Initial target is the player's position at startup; Chase, Search and Wander set it
+        // again when they run.
         target = PlayerMother.instance.transform.position;
 
         // Wander points are rebuilt from the holder's children in hierarchy order, replacing any
@@ -419,8 +419,7 @@ public class ChaseEnemyBehaviour : Human
         target = PlayerMother.instance.transform.position;
         agent.destination = target;
 
-        // Both checks run after the destination is set; if the player is Safe, the later Wander
-        // call overrides Search.
+        // Both checks run after the destination is set.
         if (PlayerMother.instance.state == PlayerStates.Hiding)
         {
             ChangeState(EnemyStates.Search);

@@ -57,7 +57,8 @@ public class HidingSpot : InteractiveObject
         // back out.
         if (checkPlayer(collision) && hitInput() && timer > 1.0f && detectEnemy == false && PlayerMother.instance.state == PlayerStates.Active)
         {
-            // Sets EnterHiding, not Hiding, so the exit check below can't fire in the same call.
+            // Hide sets Hiding at once; the timer reset keeps the exit check below from firing in
+            // the same call.
             PlayerMother.instance.state = PlayerStates.EnterHiding;
             StartedHiding();
             timer = 0;

@@ -432,7 +432,7 @@ public class PlayerMother : Human
         // movement.
         fullAni.SetFloat("Walk", Mathf.Abs(rb.velocity.x) + Mathf.Abs(rb.velocity.y));
 
-        //If we are faster then the max speed we are considered to be moving and footsteps play
+        //If we are faster than 0.5 we are considered to be moving and footsteps play
 
         if (Mathf.Abs(rb.velocity.x) + Mathf.Abs(rb.velocity.y) > 0.5f)
         {

@@ -64,7 +64,7 @@ public class Son : Human
         // Look runs after movement is set, so facing follows the new input from the next step on.
         Look();
 
-        //Converts the velocity to vector 2 so that the walk aniamtion works
+        //Sums the velocity's parts so that the walk aniamtion works
         fullAni.SetFloat("Walk", Mathf.Abs(rb.velocity.x) + Mathf.Abs(rb.velocity.y));
 
         //Add force to movement

@@ -166,8 +166,8 @@ public class TeethEnemyBehaviour : ChaseEnemyBehaviour
         {
 			attackWait -= Time.deltaTime;
         }
-		// Outside an attack the target is always the player, overriding any wander point set
-		// earlier this frame.
+		// Outside an attack the target is reset to the player; in Wander, DetermineState below
+		// sets the wander point again.
 		if (!fullAni.GetBool("Attack"))
 		{
 			target = PlayerMother.instance.transform.position;
